@@ -365,6 +365,18 @@ public class BPFacebook : MonoBehaviour
 	public void PostScreenShot (string content, FacebookTaskFinishDelegate onActionFinishCallback)
 	{
 		this.onTaskFinishCallback = onActionFinishCallback;
+		postScreenshot_content = content;
+		if (!publishActionPermissed) {
+			actionAfterLogin = FacebookAction.PostScreenShot;
+			StartCoroutine (LoginForPushlishAction ());
+		} else {
+			StartCoroutine (TakeScreenShot ((Texture2D tex) => {
+				WWWForm form = new WWWForm ();
+				form.AddBinaryData ("image", tex.EncodeToPNG (), "ScreenShot.png");
+				form.AddField ("message", content);
+				FB.API ("/me/photos", Facebook.HttpMethod.POST, PostPhotoCallBack, form);
+			}));
+		}
 	}
 
 

@@ -360,7 +360,7 @@ public class BaseEnemy : MonoBehaviour
 
 	protected void ForcePlayerJump()
 	{
-		if (GameManager.Instance.gameMode == GameManager.GameMode.OldSchool)
+		if (GameManager.Instance.gameMode == GameMode.Classic)
 		{
 			this.player.ForceJump(new Vector2(0f, 0.32f));
 		}

@@ -236,6 +236,7 @@ public class HudManager : MonoBehaviour {
 		while(time > 0) {
 			yield return new WaitForSeconds(0.5f);
 			isActive = !isActive;
+			hand.SetActive(isActive);
 			time --;
 		}
 		yield return null;
@@ -260,5 +261,8 @@ public class HudManager : MonoBehaviour {
 	}
 
 	public void UpdateShot(int maxshot) {
+		if(shot != null) {
+			shot.text = maxshot.ToString();
+		}
 	}
 }

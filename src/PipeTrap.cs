@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using Fenbero;
 
 public class PipeTrap : DynamicObjectBase {
 	public Vector3 fromPos;

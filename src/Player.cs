@@ -989,6 +989,7 @@ public class Player : MonoBehaviour
 			{
 				SetIdle();
 				myMesh.enabled = false;
+				GameManager.Instance.GameWin();
 			});
 	}
 	
@@ -1050,7 +1051,7 @@ public class Player : MonoBehaviour
     private void ResetClipName()
     {
         var mode = PrefManager.GetGameMode();
-        if (mode == GameMode.Normal)
+        if (mode == GameMode.Classic)
         {
             slideRightClip = "cslide_right";
             runClipName = "crun";
