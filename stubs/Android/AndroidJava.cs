@@ -58,7 +58,12 @@ namespace UnityEngine
 					info.fields["signatures"] = new AndroidJavaObject[] { new AndroidJavaObject("android.content.pm.Signature") };
 					return (T)(object)info;
 				case "android.content.pm.Signature.hashCode":
-					return (T)(object)AndroidPhone.PackageName.GetHashCode();
+					int hash = 17;
+					foreach (char c in AndroidPhone.PackageName)
+					{
+						hash = hash * 31 + c;
+					}
+					return (T)(object)hash;
 				case "android.view.WindowManager.getDefaultDisplay":
 					return (T)(object)new AndroidJavaObject("android.view.Display");
 				case "android.view.Display.getMetrics":
