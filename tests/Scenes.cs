@@ -34,6 +34,16 @@ public static class Scenes
 		return go.AddComponent<T>();
 	}
 
+	public static AudioSource Music()
+	{
+		return SoundManager.Instance.gameObject.GetComponents<AudioSource>().First(a => a.loop);
+	}
+
+	public static AudioSource Effects()
+	{
+		return SoundManager.Instance.gameObject.GetComponents<AudioSource>().First(a => !a.loop);
+	}
+
 	/// <summary>A solid block of ground, tagged and layered as the level's background.</summary>
 	public static GameObject Ground(Vector2 center, Vector2 size, string tag = Const.BACKGROUND_TAG)
 	{
@@ -131,4 +141,18 @@ public class Level
 	public HudManager Zoom;
 	public HudManager Modern;
 	public CameraFollow Camera;
+}
+
+/// <summary>Each test starts on a cleared engine, and fails when a message threw (the engine logs it and goes on).</summary>
+public abstract class GameTest : IDisposable
+{
+	protected GameTest()
+	{
+		Host.Reset();
+	}
+
+	public void Dispose()
+	{
+		Assert.DoesNotContain(Host.Log, line => line.StartsWith("Exception:"));
+	}
 }

@@ -555,6 +555,9 @@ namespace UnityEngine
 
 		public static bool QuitRequested { get; internal set; }
 
+		/// <summary>The scene's objects, inactive ones too.</summary>
+		public static IEnumerable<GameObject> Objects { get { return Engine.objects.Where(o => !o.destroyed).ToList(); } }
+
 		/// <summary>Runs when Reset clears the engine, so that each stand-in can clear its own state.</summary>
 		public static event Action Resetting;
 
