@@ -45,11 +45,11 @@ public static class Scenes
 	}
 
 	/// <summary>A solid block of ground, tagged and layered as the level's background.</summary>
-	public static GameObject Ground(Vector2 center, Vector2 size, string tag = Const.BACKGROUND_TAG)
+	public static GameObject Ground(Vector2 center, Vector2 size, string tag = Const.BACKGROUND_TAG, string layer = Const.BACKGROUND_LAYER)
 	{
-		GameObject go = new GameObject("Ground");
+		GameObject go = new GameObject(tag);
 		go.tag = tag;
-		go.layer = LayerMask.NameToLayer(Const.BACKGROUND_LAYER);
+		go.layer = LayerMask.NameToLayer(layer);
 		go.transform.position = center;
 		go.AddComponent<BoxCollider2D>().size = size;
 		return go;
@@ -100,7 +100,7 @@ public static class Scenes
 		player.GetComponent<Rigidbody2D>().gravityScale = 0;
 		player.GetComponent<CharacterController2D>().platformMask = 1 << LayerMask.NameToLayer(Const.BACKGROUND_LAYER);
 		player.GetComponent<CharacterController2D>().oneWayPlatformMask = 1 << LayerMask.NameToLayer(Const.ONEWAY_BACKGROUND_LAYER);
-		player.GetComponent<Scaler>().heigh = 0.46f;
+		player.GetComponent<Scaler>().heigh = 0.68f;
 		scene.Player = player.GetComponent<Player>();
 		scene.Player.fireBallPosRight = Text<Transform>("fireRight", player.transform);
 		scene.Player.fireBallPosRight.localPosition = new Vector3(0.3f, 0, 0);
