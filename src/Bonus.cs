@@ -54,9 +54,10 @@ public class Bonus : BaseEnemy
 		PoolUtil.Despawn(myTransform);
 	}
 
+	// Only the mushroom walks: it turns at walls and falls off ledges.
 	public override void OnCollideWithPlatform(Collider2D col)
 	{
-		if (!CompareTag(Const.MUSHROOM_TAG) || moveController.MoveState == MoveState.STOP)
+		if (moveController.MoveState == MoveState.STOP)
 		{
 			return;
 		}
@@ -77,7 +78,7 @@ public class Bonus : BaseEnemy
 
 	protected override void DoTriggerExit(Collider2D col, bool hasLeftBackground, bool hasRightBackground)
 	{
-		if (isActive && !moveController.HasBackgroud(hasLeftBackground, hasRightBackground))
+		if (isActive && moveController.MoveState != MoveState.STOP && !moveController.HasBackgroud(hasLeftBackground, hasRightBackground))
 		{
 			moveController.MoveDown();
 		}

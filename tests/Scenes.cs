@@ -102,7 +102,8 @@ public static class Scenes
 		player.GetComponent<CharacterController2D>().oneWayPlatformMask = 1 << LayerMask.NameToLayer(Const.ONEWAY_BACKGROUND_LAYER);
 		player.GetComponent<Scaler>().heigh = 0.68f;
 		scene.Player = player.GetComponent<Player>();
-		scene.Player.fireBallPosRight = Text<Transform>("fireRight", player.transform);
+		scene.Player.fireBallPosRight = new GameObject("FireRight").transform;
+		scene.Player.fireBallPosRight.parent = player.transform;
 		scene.Player.fireBallPosRight.localPosition = new Vector3(0.3f, 0, 0);
 		scene.Player.fireBallPosJumpRight = scene.Player.fireBallPosRight;
 		player.SetActive(true);
