@@ -34,6 +34,40 @@ public static class Scenes
 		return go.AddComponent<T>();
 	}
 
+	/// <summary>An enemy as a level holds it: sprite, animator, a body moved by its velocity, a trigger box, Movement and its HOPath when it has points.</summary>
+	public static T Enemy<T>(Vector3 position, string tag, float width, float heigh, Action<T> setup = null, params Vector3[] path) where T : BaseEnemy
+	{
+		GameObject go = Make(typeof(T).Name, position, typeof(tk2dSprite), typeof(tk2dSpriteAnimator), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Movement));
+		go.tag = tag;
+		go.layer = LayerMask.NameToLayer(Const.ENEMY_LAYER);
+		go.GetComponent<Rigidbody2D>().gravityScale = 0;
+		go.GetComponent<BoxCollider2D>().size = new Vector2(width, heigh);
+		go.GetComponent<BoxCollider2D>().isTrigger = true;
+		if (path.Length > 0)
+		{
+			go.AddComponent<Holoville.HOTween.Path.HOPath>().Points = path;
+			go.GetComponent<Movement>().moveByPath = true;
+		}
+		T enemy = go.AddComponent<T>();
+		enemy.width = width;
+		enemy.heigh = heigh;
+		if (setup != null)
+		{
+			setup(enemy);
+		}
+		go.SetActive(true);
+		return enemy;
+	}
+
+	/// <summary>A fireball from the pool, flying at the given velocity.</summary>
+	public static FireBall FireBall(Vector3 position, Vector2 velocity)
+	{
+		FireBall ball = PoolUtil.Spawn<FireBall>(Const.FIREBALL_TAG, position);
+		ball.GetComponent<Rigidbody2D>().velocity = velocity;
+		ball.GetComponent<Rigidbody2D>().gravityScale = 0;
+		return ball;
+	}
+
 	public static AudioSource Music()
 	{
 		return SoundManager.Instance.gameObject.GetComponents<AudioSource>().First(a => a.loop);
