@@ -27,7 +27,7 @@ public class PathEnemyTests : GameTest
 		KoopaNormal koopa = Object.FindObjectOfType<KoopaNormal>();
 		Assert.Equal("koopa_run", koopa.GetComponent<tk2dSpriteAnimator>().CurrentClip.name);
 		Host.RunSeconds(2);
-		Assert.InRange(koopa.transform.position.y, 0.3f, 0.36f);
+		Assert.InRange(koopa.transform.position.y, 0.3f, 0.38f);
 		Assert.Equal(MoveState.MOVING_LEFT, koopa.GetComponent<Movement>().MoveState);
 	}
 

@@ -172,7 +172,8 @@ namespace UnityEngine
 
 		internal static bool Overlap(Collider2D a, Collider2D b)
 		{
-			const float touch = 1e-3f;
+			// Box2D keeps a skin of 0.01 around each polygon, so boxes this close touch.
+			const float touch = 0.02f;
 			Vector2 amin, amax, bmin, bmax;
 			a.Box(out amin, out amax);
 			b.Box(out bmin, out bmax);
