@@ -68,6 +68,18 @@ public static class Scenes
 		return ball;
 	}
 
+	/// <summary>A popup as a scene holds it: its manager with one show tween.</summary>
+	public static T Popup<T>() where T : BaseUIManager
+	{
+		GameObject go = Make(typeof(T).Name, Vector3.zero, typeof(UITweener), typeof(T));
+		go.GetComponent<UITweener>().enabled = false;
+		go.GetComponent<UITweener>().duration = 0.3f;
+		T popup = go.GetComponent<T>();
+		popup.tweens = new[] { go.GetComponent<UITweener>() };
+		go.SetActive(true);
+		return popup;
+	}
+
 	public static AudioSource Music()
 	{
 		return SoundManager.Instance.gameObject.GetComponents<AudioSource>().First(a => a.loop);
@@ -110,11 +122,17 @@ public static class Scenes
 	}
 
 	/// <summary>A level as the game's level scenes hold it: ground from x -10 to 90 with its top at y 0.</summary>
-	public static Level Level(GameMode mode, int level = 1)
+	public static Level Level(GameMode mode, int level = 1, int coinSwings = 0)
 	{
 		PrefManager.SetGameMode(mode);
 		PrefManager.SaveCurrentLevel(level);
 		Level scene = new Level();
+		for (int i = 0; i < coinSwings; i++)
+		{
+			GameObject coin = Make("CoinSwing", new Vector3(10 + i, 3, 0), typeof(BoxCollider2D), typeof(CoinSwing));
+			coin.GetComponent<BoxCollider2D>().isTrigger = true;
+			coin.SetActive(true);
+		}
 
 		Ground(new Vector2(40, -0.5f), new Vector2(100, 1));
 

@@ -99,7 +99,7 @@ public static class FB
 		{
 			return new FBResult(JsonSerializer.Serialize(new { data = granted.Select(p => new { permission = p, status = "granted" }) }));
 		}
-		if (path.EndsWith("/me/invitable_friends") && granted.Contains("user_friends"))
+		if (path.EndsWith("/me/invitable_friends"))
 		{
 			return new FBResult(JsonSerializer.Serialize(new
 			{

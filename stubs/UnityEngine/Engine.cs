@@ -553,7 +553,10 @@ namespace UnityEngine
 		/// <summary>Every address that Application.OpenURL opened.</summary>
 		public static readonly List<string> OpenedUrls = new List<string>();
 
-		public static bool QuitRequested { get; internal set; }
+		/// <summary>How many times Application.Quit was called.</summary>
+		public static int QuitRequests { get; internal set; }
+
+		public static bool QuitRequested { get { return QuitRequests > 0; } }
 
 		/// <summary>The scene's objects, inactive ones too.</summary>
 		public static IEnumerable<GameObject> Objects { get { return Engine.objects.Where(o => !o.destroyed).ToList(); } }
@@ -626,7 +629,7 @@ namespace UnityEngine
 			Engine.Clear();
 			Log.Clear();
 			OpenedUrls.Clear();
-			QuitRequested = false;
+			QuitRequests = 0;
 			NetworkReachable = true;
 			Time.Reset();
 			Input.Reset();

@@ -76,8 +76,8 @@ namespace UnityEngine
 			Type type;
 			if (!types.TryGetValue(name, out type))
 			{
-				type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
-					.FirstOrDefault(t => t.FullName == name || t.Name == name);
+				type = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => a.GetTypes())
+					.FirstOrDefault(t => (t.FullName == name || t.Name == name) && typeof(Component).IsAssignableFrom(t));
 				if (type == null)
 				{
 					throw new ArgumentException("No type named " + name);

@@ -65,7 +65,7 @@ namespace UnityEngine
 
 		public static void Quit()
 		{
-			Host.QuitRequested = true;
+			Host.QuitRequests++;
 		}
 	}
 
