@@ -204,7 +204,7 @@ public abstract class GameTest : IDisposable
 		Host.Reset();
 	}
 
-	public void Dispose()
+	public virtual void Dispose()
 	{
 		Assert.DoesNotContain(Host.Log, line => line.StartsWith("Exception:"));
 	}
