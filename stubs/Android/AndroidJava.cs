@@ -107,7 +107,9 @@ namespace UnityEngine
 	/// <summary>Not Unity API: the stand-in phone, whose screen the host sets and whose window the host reads.</summary>
 	public static class AndroidPhone
 	{
-		public static string PackageName;
+		/// <summary>The stand-in's own package, never the game's.</summary>
+		public const string PackageName = "org.standin.phone";
+
 		public static int WidthPixels;
 		public static int HeightPixels;
 		public static float Dpi;
@@ -124,10 +126,10 @@ namespace UnityEngine
 
 		static void Reset()
 		{
-			PackageName = "org.standin.phone";
 			WidthPixels = 1920;
 			HeightPixels = 1080;
 			Dpi = 320f;
+			WindowFlags = SystemUiVisibility = StatusBarColor = NavigationBarColor = 0;
 		}
 	}
 }

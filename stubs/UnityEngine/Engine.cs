@@ -605,6 +605,15 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>A tap on the object: NGUI's camera sends OnClick to its behaviours.</summary>
+		public static void Click(GameObject target)
+		{
+			foreach (MonoBehaviour mb in target.Live().OfType<MonoBehaviour>().ToList())
+			{
+				Engine.Send(mb, "OnClick");
+			}
+		}
+
 		public static void PressKey(KeyCode key)
 		{
 			Input.Press(key);
