@@ -1,20 +1,6 @@
-using UnityEngine;
-
 /// <summary>
-/// An explosion; it goes back to the pool after lifeTime.
+/// An explosion; it goes back to the pool after lifeTime, as a broken brick's pieces do.
 /// </summary>
-public class Bomb : PoolObject
+public class Bomb : BrickBreaker
 {
-	public float lifeTime = 1f;
-
-	public override void ResetAll()
-	{
-		CancelInvoke("Release");
-		Invoke("Release", lifeTime);
-	}
-
-	private void Release()
-	{
-		PoolUtil.Despawn(myTransform);
-	}
 }

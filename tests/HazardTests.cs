@@ -1,14 +1,10 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static Scenes;
 
 public class HazardTests : GameTest
 {
-	static Vector3 V(float x, float y)
-	{
-		return new Vector3(x, y, 0);
-	}
-
 	/// <summary>A hazard or platform: a box (a trigger unless solid), a body without gravity and T, set up before it wakes.</summary>
 	static T Piece<T>(Vector3 position, float width, float heigh, bool solid = false, Action<T> setup = null) where T : Component
 	{

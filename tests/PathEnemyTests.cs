@@ -1,14 +1,10 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Scenes;
 
 public class PathEnemyTests : GameTest
 {
-	static Vector3 V(float x, float y)
-	{
-		return new Vector3(x, y, 0);
-	}
-
 	[Fact]
 	public void AFlyKoopaFliesItsPathBackAndForthAndWalksAsAKoopaOnceStomped()
 	{

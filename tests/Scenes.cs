@@ -15,6 +15,11 @@ public static class Scenes
 	public static readonly string[] PoolPrefabs = { "CoinNumber", "Coin", "MushRoom", "FlowerBonus", "StarBonus", "CoinBox", "MushRoomBox", "FlowerBox",
 		"StarBox", "FireBall", "KoopaRoot", "KoopaNoAutoMove", "TroopaNoAutoMove", "BrickBreaker", "Bomb", "ShotItem", "ShotFire", "ShotRotate" };
 
+	public static Vector3 V(float x, float y)
+	{
+		return new Vector3(x, y, 0);
+	}
+
 	public static GameObject Make(string name, Vector3 position, params Type[] components)
 	{
 		GameObject go = new GameObject(name);

@@ -14,23 +14,20 @@ namespace DG.Tweening
 	{
 		Unset,
 		Linear,
-		InOutElastic,
-		OutQuad
+		InOutElastic
 	}
 
 	public enum LoopType
 	{
 		Restart,
-		Yoyo,
-		Incremental
+		Yoyo
 	}
 
 	public enum RotateMode
 	{
 		Fast,
 		FastBeyond360,
-		WorldAxisAdd,
-		LocalAxisAdd
+		WorldAxisAdd
 	}
 
 	public enum LogBehaviour
@@ -110,8 +107,7 @@ namespace DG.Tweening
 			{
 				t = 1f - t;
 			}
-			Vector3 offset = loopType == LoopType.Incremental ? (to - from) * loop : Vector3.zero;
-			setter(from + offset + (to - from) * t);
+			setter(from + (to - from) * t);
 		}
 	}
 
@@ -339,7 +335,7 @@ namespace DG.Tweening
 		/// <summary>Turns through the Euler angles; the Add modes turn by endValue from where the rotation is.</summary>
 		public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
 		{
-			bool add = mode == RotateMode.WorldAxisAdd || mode == RotateMode.LocalAxisAdd;
+			bool add = mode == RotateMode.WorldAxisAdd;
 			return DOTween.Start(new Tweener(target, () => target.eulerAngles, v => target.rotation = Quaternion.Euler(v),
 				from => add ? from + endValue : endValue, duration));
 		}

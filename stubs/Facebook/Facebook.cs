@@ -133,8 +133,7 @@ namespace Facebook
 	public enum HttpMethod
 	{
 		GET,
-		POST,
-		DELETE
+		POST
 	}
 
 	/// <summary>Not Facebook SDK API: the stand-in account's user, set and read by the host.</summary>

@@ -17,8 +17,7 @@ namespace Holoville.HOTween
 	public enum LoopType
 	{
 		Restart,
-		Yoyo,
-		Incremental
+		Yoyo
 	}
 
 	public sealed class PlugVector3Path

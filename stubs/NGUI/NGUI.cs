@@ -130,9 +130,6 @@ public class UITweener : MonoBehaviour
 	float waited;
 	bool forward = true;
 
-	/// <summary>Not NGUI API: how far the tween has run, 0 at the start and 1 at the end.</summary>
-	public float tweenFactor { get { return factor; } }
-
 	void Play(bool forward)
 	{
 		this.forward = forward;

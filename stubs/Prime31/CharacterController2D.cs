@@ -15,7 +15,6 @@ namespace Prime31
 		public LayerMask platformMask = 0;
 		public LayerMask oneWayPlatformMask = 0;
 		public int totalHorizontalRays = 8;
-		public int totalVerticalRays = 4;
 
 		[NonSerialized]
 		public bool ignoreOneWayPlatformsThisFrame;

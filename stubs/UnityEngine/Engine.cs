@@ -493,7 +493,6 @@ namespace UnityEngine
 			Time.unscaledDeltaTime = dt;
 			Time.deltaTime = dt * Time.timeScale;
 			Time.time += Time.deltaTime;
-			Time.unscaledTime += dt;
 			Time.realtimeSinceStartup += dt;
 			RunStarts();
 			fixedAccumulator += Time.deltaTime;
@@ -626,12 +625,6 @@ namespace UnityEngine
 
 		public static bool NetworkReachable { get; set; } = true;
 
-		public static void SetScreen(int width, int height)
-		{
-			Screen.width = width;
-			Screen.height = height;
-		}
-
 		/// <summary>Clears the scene, time, input, PlayerPrefs and every stand-in; loaded assets stay, as in one run of Unity.</summary>
 		public static void Reset()
 		{
@@ -647,7 +640,6 @@ namespace UnityEngine
 			Application.loadedLevel = -1;
 			Application.loadedLevelName = string.Empty;
 			Random.generator = new System.Random(0);
-			SetScreen(1280, 720);
 			Screen.fullScreen = true;
 			if (Resetting != null)
 			{

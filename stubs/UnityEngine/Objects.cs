@@ -132,8 +132,6 @@ namespace UnityEngine
 
 		public Transform transform { get { return transformField; } }
 
-		public GameObject gameObject { get { return this; } }
-
 		public bool activeSelf { get { return activeField; } }
 
 		public bool activeInHierarchy
@@ -143,8 +141,6 @@ namespace UnityEngine
 				return activeField && !destroyed && (transformField.parent == null || transformField.parent.gameObject.activeInHierarchy);
 			}
 		}
-
-		public bool CompareTag(string other) { return tag == other; }
 
 		public void SetActive(bool value)
 		{
@@ -229,8 +225,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
-
 		/// <summary>The object's collider. In Unity this is the 3D collider; this game has only 2D ones.</summary>
 		public Collider2D collider { get { return go.GetComponent<Collider2D>(); } }
 
@@ -284,11 +278,6 @@ namespace UnityEngine
 			Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
 		}
 
-		public bool IsInvoking(string methodName)
-		{
-			return Engine.invokes.Any(i => i.owner == this && i.method == methodName);
-		}
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (!go.activeInHierarchy)
@@ -300,14 +289,6 @@ namespace UnityEngine
 			Engine.coroutines.Add(c);
 			c.Step();
 			return c;
-		}
-
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine c in Engine.coroutines.Where(c => c.owner == this))
-			{
-				c.done = true;
-			}
 		}
 	}
 

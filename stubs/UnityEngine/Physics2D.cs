@@ -7,23 +7,16 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode2D
-	{
-		Force,
-		Impulse
-	}
-
 	public class Rigidbody2D : Component
 	{
 		public Vector2 velocity;
 		public float gravityScale = 1f;
 		public bool isKinematic;
 		public bool fixedAngle;
-		public float mass = 1f;
-
-		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+		/// <summary>A force over one fixed step, on a mass of 1.</summary>
+		public void AddForce(Vector2 force)
 		{
-			velocity += mode == ForceMode2D.Impulse ? force / mass : force / mass * Time.fixedDeltaTime;
+			velocity += force * Time.fixedDeltaTime;
 		}
 	}
 
@@ -83,19 +76,12 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider;
-		public Vector2 point;
-		public float distance;
-		public float fraction;
-
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
 
 	public static class Physics2D
 	{
-		public const int DefaultRaycastLayers = ~(1 << 2);
-
 		public static Vector2 gravity = new Vector2(0f, -9.81f);
 
 		static readonly HashSet<KeyValuePair<Collider2D, Collider2D>> touching = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
@@ -110,17 +96,13 @@ namespace UnityEngine
 			return Engine.Live(typeof(Collider2D)).Cast<Collider2D>().Where(c => c.enabled).ToList();
 		}
 
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity)
 		{
 			Vector2 dir = direction.normalized;
 			RaycastHit2D best = new RaycastHit2D();
 			float bestT = float.PositiveInfinity;
 			foreach (Collider2D c in Colliders())
 			{
-				if ((layerMask & (1 << c.gameObject.layer)) == 0)
-				{
-					continue;
-				}
 				Vector2 min, max;
 				c.Box(out min, out max);
 				float t;
@@ -128,17 +110,14 @@ namespace UnityEngine
 				{
 					bestT = t;
 					best.collider = c;
-					best.distance = t;
-					best.point = origin + dir * t;
-					best.fraction = float.IsInfinity(distance) ? 0f : t / distance;
 				}
 			}
 			return best;
 		}
 
-		public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers)
+		public static RaycastHit2D Linecast(Vector2 start, Vector2 end)
 		{
-			return Raycast(start, end - start, (end - start).magnitude, layerMask);
+			return Raycast(start, end - start, (end - start).magnitude);
 		}
 
 		/// <summary>Where the segment from origin along dir for length first meets the box; 0 when the origin is inside.</summary>

@@ -50,9 +50,7 @@ namespace UnityEngine
 			}
 			else if (File.Exists(file + ".wav"))
 			{
-				byte[] wav = File.ReadAllBytes(file + ".wav");
-				int byteRate = BitConverter.ToInt32(wav, 28);
-				asset = new AudioClip { length = byteRate > 0 ? (wav.Length - 44) / (float)byteRate : 0f };
+				asset = new AudioClip();
 			}
 			else
 			{
@@ -352,11 +350,8 @@ namespace UnityEngine
 
 		public WWW(string url)
 		{
-			this.url = url;
 			task = Fetch(url);
 		}
-
-		public string url { get; private set; }
 
 		async Task<byte[]> Fetch(string address)
 		{

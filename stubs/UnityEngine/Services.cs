@@ -8,16 +8,13 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
 		Android = 11
 	}
 
 	public enum NetworkReachability
 	{
 		NotReachable,
-		ReachableViaCarrierDataNetwork,
-		ReachableViaLocalAreaNetwork
+		ReachableViaLocalAreaNetwork = 2
 	}
 
 	public enum KeyCode
@@ -26,7 +23,6 @@ namespace UnityEngine
 		Escape = 27,
 		Space = 32,
 		A = 97,
-		UpArrow = 273,
 		DownArrow = 274,
 		RightArrow = 275,
 		LeftArrow = 276
@@ -73,7 +69,6 @@ namespace UnityEngine
 	{
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
-		public static float unscaledTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
 		public static int frameCount { get; internal set; }
@@ -82,7 +77,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+			time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
 			frameCount = 0;
 			fixedDeltaTime = 0.02f;
 			timeScale = 1f;
@@ -140,15 +135,13 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
 		public static void SetString(string key, string value) { values[key] = value; }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static void DeleteAll() { values.Clear(); }
-		public static void Save() { }
 	}
 
 	public static class Screen
 	{
-		public static int width { get; internal set; } = 1280;
-		public static int height { get; internal set; } = 720;
+		public static int width { get { return 1280; } }
+		public static int height { get { return 720; } }
 		public static bool fullScreen { get; set; } = true;
 	}
 
@@ -174,7 +167,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Host.Log.Add(Convert.ToString(message)); }
-		public static void LogWarning(object message) { Host.Log.Add("Warning: " + message); }
 		public static void LogError(object message) { Host.Log.Add("Error: " + message); }
 		public static void LogException(Exception exception) { Host.Log.Add("Exception: " + exception); }
 	}
@@ -238,8 +230,7 @@ namespace UnityEngine
 
 	public enum TextureFormat
 	{
-		RGB24 = 3,
-		RGBA32 = 4
+		RGB24 = 3
 	}
 
 	public sealed class TextAsset : Object
@@ -278,14 +269,12 @@ namespace UnityEngine
 
 	public sealed class AudioClip : Object
 	{
-		public float length { get; internal set; }
 	}
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public bool loop;
-		public float volume = 1f;
 		bool playing;
 
 		/// <summary>Not Unity API: the clips that PlayOneShot played, in order.</summary>

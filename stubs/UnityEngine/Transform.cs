@@ -67,7 +67,6 @@ namespace UnityEngine
 		public Vector3 eulerAngles
 		{
 			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
 		}
 
 		/// <summary>Setting the parent keeps the world position, rotation and scale, as in Unity.</summary>
