@@ -21,7 +21,6 @@ namespace UnityEngine
 	{
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Object> pendingDestroy = new List<Object>();
-		internal static readonly List<KeyValuePair<Object, float>> delayedDestroy = new List<KeyValuePair<Object, float>>();
 		internal static readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
 		internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -188,11 +187,6 @@ namespace UnityEngine
 			invokes.Add(new InvokeEntry { owner = owner, method = method, at = Time.time + time, rate = rate });
 		}
 
-		internal static void DestroyLater(Object obj, float t)
-		{
-			delayedDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
-		}
-
 		static void DestroyNow(Object obj)
 		{
 			if (obj.destroyed)
@@ -218,21 +212,12 @@ namespace UnityEngine
 			{
 				Deactivate(c);
 			}
-			MonoBehaviour mb = c as MonoBehaviour;
-			if (mb != null && mb.awoken)
-			{
-				Send(mb, "OnDestroy");
-			}
 			c.destroyed = true;
 			c.go.components.Remove(c);
 		}
 
 		static void DestroyTree(GameObject go)
 		{
-			foreach (MonoBehaviour mb in go.Live().OfType<MonoBehaviour>().Where(m => m.awoken).ToList())
-			{
-				Send(mb, "OnDestroy");
-			}
 			foreach (Component c in go.components)
 			{
 				c.destroyed = true;
@@ -246,7 +231,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Copies the tree of the original's GameObject: public and serialized fields, with references into the tree pointing at the copies.</summary>
-		internal static Object Clone(Object original)
+		internal static Object Clone(Object original, Action<Transform> place = null)
 		{
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
@@ -258,6 +243,10 @@ namespace UnityEngine
 				{
 					CopyFields((Component)pair.Key, (Component)pair.Value, map);
 				}
+			}
+			if (place != null)
+			{
+				place(copy.transform);
 			}
 			if (copy.activeInHierarchy)
 			{
@@ -446,11 +435,6 @@ namespace UnityEngine
 
 		static void RunDestroys()
 		{
-			foreach (KeyValuePair<Object, float> pair in delayedDestroy.Where(p => p.Value <= Time.time).ToList())
-			{
-				delayedDestroy.Remove(pair);
-				pendingDestroy.Add(pair.Key);
-			}
 			while (pendingDestroy.Count > 0)
 			{
 				List<Object> batch = pendingDestroy.ToList();
@@ -528,7 +512,6 @@ namespace UnityEngine
 			}
 			objects.Clear();
 			pendingDestroy.Clear();
-			delayedDestroy.Clear();
 			pendingStart.Clear();
 			invokes.Clear();
 			coroutines.Clear();

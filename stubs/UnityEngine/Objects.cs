@@ -11,7 +11,6 @@ namespace UnityEngine
 	{
 		string objectName;
 		internal bool destroyed;
-		internal bool destroyPending;
 
 		public virtual string name
 		{
@@ -45,20 +44,11 @@ namespace UnityEngine
 
 		public override string ToString() { return name; }
 
-		/// <summary>Destroyed at the end of the frame, or after t seconds of scaled time.</summary>
-		public static void Destroy(Object obj, float t = 0f)
+		/// <summary>Destroyed at the end of the frame.</summary>
+		public static void Destroy(Object obj)
 		{
-			if (IsNull(obj))
+			if (!IsNull(obj))
 			{
-				return;
-			}
-			if (t > 0f)
-			{
-				Engine.DestroyLater(obj, t);
-			}
-			else
-			{
-				obj.destroyPending = true;
 				Engine.pendingDestroy.Add(obj);
 			}
 		}
@@ -77,13 +67,14 @@ namespace UnityEngine
 			return Engine.Clone(original);
 		}
 
+		/// <summary>The copy is placed before it wakes.</summary>
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			Object copy = Engine.Clone(original);
-			Transform t = copy is GameObject ? ((GameObject)copy).transform : ((Component)copy).transform;
-			t.position = position;
-			t.rotation = rotation;
-			return copy;
+			return Engine.Clone(original, t =>
+			{
+				t.position = position;
+				t.rotation = rotation;
+			});
 		}
 
 		public static T FindObjectOfType<T>() where T : Object
@@ -343,10 +334,6 @@ namespace UnityEngine
 			if (waitFor is WaitForSeconds)
 			{
 				return Time.time >= resumeAt;
-			}
-			if (waitFor is Coroutine)
-			{
-				return ((Coroutine)waitFor).done;
 			}
 			if (waitFor is WWW)
 			{

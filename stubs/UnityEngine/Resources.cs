@@ -342,7 +342,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>Fetches the address over HTTP; a coroutine that yields it waits until it is done.</summary>
-	public sealed class WWW : IDisposable
+	public sealed class WWW
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly Task<byte[]> task;
@@ -379,8 +379,6 @@ namespace UnityEngine
 			return task.IsCompleted;
 		}
 
-		public bool isDone { get { return task.IsCompleted; } }
-
 		public string error { get { return Wait() ? failure : null; } }
 
 		public byte[] bytes { get { return Wait() ? task.Result : null; } }
@@ -398,10 +396,6 @@ namespace UnityEngine
 				}
 				return tex;
 			}
-		}
-
-		public void Dispose()
-		{
 		}
 	}
 }
