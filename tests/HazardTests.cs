@@ -79,6 +79,9 @@ public class HazardTests : GameTest
 		Host.RunSeconds(1.6f);
 		Assert.InRange(trap.transform.position.y, 3, 3.1f);
 		Assert.Equal(3, PrefManager.CurrentLife());
+		spinner.transform.position = level.Player.transform.position;
+		Host.Step();
+		Assert.Equal(2, PrefManager.CurrentLife());
 	}
 
 	[Fact]
@@ -186,6 +189,12 @@ public class HazardTests : GameTest
 			f.listRigidBodyBricks = new[] { Scenes.Text<Rigidbody2D>("Brick1", f.transform), Scenes.Text<Rigidbody2D>("Brick2", f.transform) };
 			Array.ForEach(f.listRigidBodyBricks, b => b.isKinematic = true);
 		});
+		FallSpike spikes = Piece<FallSpike>(V(1, 3), 1, 0.5f, false, f =>
+		{
+			f.delayTimeStep = 0.5f;
+			f.listRigidBodyBricks = new[] { Scenes.Text<Rigidbody2D>("Spike", f.transform) };
+			f.listRigidBodyBricks[0].isKinematic = true;
+		});
 		Ice ice = Piece<Ice>(V(-2, 1), 1, 0.3f, true);
 		GameObject rock = new GameObject("Rock");
 		Piece<FreeFallUnlocker>(V(-4, 0.3f), 0.5f, 0.5f, false, u => u.fallObject = rock.transform);
@@ -204,5 +213,7 @@ public class HazardTests : GameTest
 		Assert.True(rock.transform.position.y < -1);
 		Host.RunSeconds(2);
 		Assert.True(fall == null);
+		Assert.False(spikes.listRigidBodyBricks[0].isKinematic);
+		Assert.True(spikes != null);
 	}
 }
