@@ -21,6 +21,7 @@ public class HomeTests : GameTest
 	public override void Dispose()
 	{
 		server.Dispose();
+		Directory.Delete(folder, true);
 		base.Dispose();
 	}
 
