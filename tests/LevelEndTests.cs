@@ -147,6 +147,15 @@ public class LevelEndTests : GameTest
 		Assert.Equal("WorldInfoScene", Application.loadedLevelName);
 	}
 
+	static void PopupEndsTheGame(string text)
+	{
+		PopupManager popup = Object.FindObjectOfType<PopupManager>();
+		Assert.Equal(text, popup.content.text);
+		popup.OnYesClick();
+		Host.RunSeconds(0.5f);
+		Assert.Equal("OverScene", Application.loadedLevelName);
+	}
+
 	[Fact]
 	public void AtNoLivesLeftTheSaveMePopupsLoginRestoresTheGame()
 	{
@@ -167,11 +176,7 @@ public class LevelEndTests : GameTest
 		AdsHost.Result = ShowResult.Skipped;
 		LastLifeLost(GameMode.Classic).OnWatchVideoClick();
 		Host.RunSeconds(0.5f);
-		PopupManager popup = Object.FindObjectOfType<PopupManager>();
-		Assert.Equal("Sorry, Please don't skip video to complete saving player!", popup.content.text);
-		popup.OnYesClick();
-		Host.RunSeconds(0.5f);
-		Assert.Equal("OverScene", Application.loadedLevelName);
+		PopupEndsTheGame("Sorry, Please don't skip video to complete saving player!");
 	}
 
 	[Fact]
@@ -186,11 +191,7 @@ public class LevelEndTests : GameTest
 		Host.NetworkReachable = false;
 		saveme.OnInviteClick();
 		Host.RunSeconds(0.5f);
-		PopupManager popup = Object.FindObjectOfType<PopupManager>();
-		Assert.Equal("Please turn on your Wifi first!", popup.content.text);
-		popup.OnYesClick();
-		Host.RunSeconds(0.5f);
-		Assert.Equal("OverScene", Application.loadedLevelName);
+		PopupEndsTheGame("Please turn on your Wifi first!");
 	}
 
 	[Fact]
