@@ -32,6 +32,8 @@ public class RateManager : BaseUIManager
 
     private bool configed = false;
 
+    private string packageName;
+
 	public StarManager startManager;
 
     public RateManager ConfigRate
@@ -45,6 +47,7 @@ public class RateManager : BaseUIManager
         if (!configed)
         {	
             configed = true;
+            this.packageName = packageName;
 			if(!String.IsNullOrEmpty(content))
 			{
 				rateContent.text = content;
@@ -99,7 +102,7 @@ public class RateManager : BaseUIManager
 					// RateNow is dispatched only after that popup reports a button.
 					if(startManager.MaxStar >= 4)
 					{
-						Application.OpenURL("market://details?id=com.example.game");
+						Application.OpenURL("market://details?id=" + packageName);
 						DispatchTweenForButtonFinishEvent(ButtonName.RateNow);
 					}
 					else

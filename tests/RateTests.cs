@@ -89,7 +89,7 @@ public class RateTests : GameTest
 		rate.startManager.stars[4].OnClick();
 		rate.OnRateClick();
 		Host.RunSeconds(0.5f);
-		Assert.Equal("market://details?id=com.example.game", Host.OpenedUrls.Single());
+		Assert.Equal("market://details?id=" + Const.PACKAGE_NAME, Host.OpenedUrls.Single());
 		Assert.Equal(new[] { ButtonName.RateNow }, pressed);
 		Assert.Equal(1, PrefManager.GetInt(PrefKey.RateClicked, 0));
 
