@@ -58,7 +58,7 @@ public class AdTests : GameTest
 	}
 
 	[Fact]
-	public void InterstitialsStayOffWithoutNetworkOrAfterThirtyFailures()
+	public void InterstitialsStayOffWithoutNetworkAfterThirtyFailuresOrWhenTheConfigTurnsThemOff()
 	{
 		Host.NetworkReachable = false;
 		InterAdManager.Instance.Init(true);
@@ -74,6 +74,16 @@ public class AdTests : GameTest
 		InterAdManager.Instance.Init(true);
 		ShowInterAd();
 		Assert.Equal(new[] { "NONE False" }, answers);
+
+		Host.Reset();
+		GameContext.Instance.gameConfig = new GameConfig { IntertialEnable = false };
+		AdManager.Instance.Init(4, true, true, false);
+		for (int i = 0; i < 4; i++)
+		{
+			AdManager.Instance.ShowEndgameAd();
+		}
+		Assert.DoesNotContain("RequestingADMOB", Host.Log);
+		Assert.Empty(AdMobHost.Shown);
 	}
 
 	[Theory]

@@ -60,8 +60,9 @@ namespace ElleVia
                 isEnable = GameContext.Instance.gameConfig.IntertialEnable;
             }
 
-            // The stored fail count sets isEnable here: a count above 30 turns interstitials off.
-            isEnable = PlayerPrefs.GetInt("requestedFailCount", 0) <= 30;
+            // The stored fail count only turns isEnable off: a count above 30 turns interstitials
+            // off, and otherwise the config's value stands.
+            isEnable = isEnable && PlayerPrefs.GetInt("requestedFailCount", 0) <= 30;
 
             // isInit is set only after a full setup, so a call that returns early here can be
             // retried later, and a repeat call after setup pushes no duplicate network.
