@@ -10,7 +10,7 @@ public class MovementTests : GameTest
 		Host.ReleaseKey(key);
 	}
 
-	static float Bottom(Player player)
+	internal static float Bottom(Player player)
 	{
 		BoxCollider2D box = player.GetComponent<BoxCollider2D>();
 		return player.transform.position.y + box.center.y - box.size.y / 2;

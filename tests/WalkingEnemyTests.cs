@@ -49,6 +49,26 @@ public class WalkingEnemyTests : GameTest
 	}
 
 	[Fact]
+	public void AGoombaShrinksTheLargePlayerWhoStaysOnTheGroundForASecondHitThatKillsHim()
+	{
+		Level level = Scenes.Level(GameMode.Modern);
+		Host.Step();
+		level.Player.OnGetMushroomBonus();
+		Host.RunSeconds(1.1f);
+		Goomba(2);
+		Host.RunSeconds(3);
+
+		Assert.Equal(BodyState.SMALL, level.Player.bodyState);
+		Assert.True(level.Player.Controller.isGrounded);
+		Assert.InRange(MovementTests.Bottom(level.Player), -0.01f, 0.01f);
+		int lives = PrefManager.CurrentLife();
+		Goomba(2);
+		Host.RunSeconds(2);
+		Assert.Equal(lives - 1, PrefManager.CurrentLife());
+		Assert.Equal("death", level.Player.animator.CurrentClip.name);
+	}
+
+	[Fact]
 	public void AGoombaTurnsAtWallsAndFallsOffLedges()
 	{
 		Scenes.Level(GameMode.Classic);

@@ -1,6 +1,6 @@
 // Stand-in for Prime31's CharacterController2D: moves its object's BoxCollider2D by a delta and
 // stops it at the solid colliders of platformMask, landing on oneWayPlatformMask platforms only
-// from above.
+// from above; like its rays, it finds a solid top that the box has sunk into.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -34,7 +34,7 @@ namespace Prime31
 			Vector2 min, max;
 			box.Box(out min, out max);
 			const float contact = 1e-4f;
-			var solids = Physics2D.Colliders().Where(c => c.gameObject != gameObject && !c.isTrigger
+			var all = Physics2D.Colliders().Where(c => c.gameObject != gameObject && !c.isTrigger
 				&& ((platformMask | oneWayPlatformMask) & (1 << c.gameObject.layer)) != 0)
 				.Select(c =>
 				{
@@ -42,6 +42,14 @@ namespace Prime31
 					c.Box(out cmin, out cmax);
 					return new { oneWay = (oneWayPlatformMask & (1 << c.gameObject.layer)) != 0, min = cmin, max = cmax };
 				})
+				.ToList();
+			// The rays start inside the box, so a downward or zero move ends on a solid top that the
+			// box's lower half has sunk into.
+			float lift = all.Where(s => deltaMovement.y <= 0f && !s.oneWay && s.min.x < max.x - contact && s.max.x > min.x + contact
+				&& s.max.y > min.y + contact && s.max.y <= (min.y + max.y) / 2f).Select(s => s.max.y - min.y).DefaultIfEmpty(0f).Max();
+			min.y += lift;
+			max.y += lift;
+			var solids = all
 				.Where(s => !(s.min.x < max.x - contact && s.max.x > min.x + contact && s.min.y < max.y - contact && s.max.y > min.y + contact))
 				.ToList();
 			if (deltaMovement.x != 0f)
@@ -74,6 +82,7 @@ namespace Prime31
 					deltaMovement.y = Math.Max(0f, s.min.y - max.y);
 				}
 			}
+			deltaMovement.y += lift;
 			isGrounded = grounded;
 			transform.position += deltaMovement;
 			if (Time.deltaTime > 0f)
