@@ -157,7 +157,7 @@ public class BPFacebook : MonoBehaviour
 			if (response.Text.Contains ("user_friends")) {
 				userFriendsPermissed = true;
 				DoActionOnLoginFinish ();
-			} else {
+			} else if (onTaskFinishCallback != null) {
 				onTaskFinishCallback.Invoke (FacebookAction.Login, TaskState.PermisionNotPermitted, "Don't have permission");
 			}
 		});
@@ -169,7 +169,7 @@ public class BPFacebook : MonoBehaviour
 			if (response.Text.Contains ("publish_actions")) {
 				publishActionPermissed = true;
 				DoActionOnLoginFinish ();
-			} else {
+			} else if (onTaskFinishCallback != null) {
 				onTaskFinishCallback.Invoke (FacebookAction.Login, TaskState.PermisionNotPermitted, "Don't have permission");
 			}
 		});
@@ -243,6 +243,7 @@ public class BPFacebook : MonoBehaviour
 	public void GetListFriendCallBack (FBResult result)
 	{				
 		if (!string.IsNullOrEmpty (result.Error)) {
+			inviteFriend_friendIds = null;
 			onTaskFinishCallback.Invoke (FacebookAction.InviteFriend, TaskState.Error, result.Text);					
 		} else {
 						
@@ -512,7 +513,7 @@ public class BPFacebook : MonoBehaviour
 		BPDebug.LogMessage (result.Text);
 		if (onTaskFinishCallback != null) {					
 			if (!string.IsNullOrEmpty (result.Error) || result.Text.Contains ("cancelled")) {
-				onTaskFinishCallback.Invoke (FacebookAction.InviteFriendSelector, TaskState.Cancel, result.Text);
+				onTaskFinishCallback.Invoke (FacebookAction.InviteFriendSelector, string.IsNullOrEmpty (result.Error) ? TaskState.Cancel : TaskState.Error, result.Text);
 			} else {
 				if (result.Text.Contains ("request") && result.Text.Contains ("to")) {
 					onTaskFinishCallback.Invoke (FacebookAction.InviteFriendSelector, TaskState.Success, result.Text);

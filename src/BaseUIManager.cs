@@ -158,7 +158,7 @@ public abstract class BaseUIManager : MonoBehaviour
 		tk2dUICamera tk2dUICamera = UnityEngine.Object.FindObjectOfType(typeof(tk2dUICamera)) as tk2dUICamera;
 		if (tk2dUICamera != null)
 		{
-			tk2dUICamera.AssignRaycastLayerMask((LayerMask)LayerMask.NameToLayer("NGUI"));
+			tk2dUICamera.AssignRaycastLayerMask((LayerMask)(1 << LayerMask.NameToLayer("NGUI")));
 		}
 	}
 

@@ -94,7 +94,9 @@ public class FadeEffect : MonoBehaviour
 			timer = 0;
 			
 			if (OnFinishCallback != null) {
-				OnFinishCallback();
+				System.Action callback = OnFinishCallback;
+				OnFinishCallback = null;
+				callback();
 			}
 			
 			if (destroyOnFinish) {

@@ -234,6 +234,7 @@ public class GameManager : MonoBehaviour
 
 				PrefManager.SaveCurrentLife(PrefManager.CurrentLife() +(oldCheckPoint != newCheckPoint ? 3 : 0));
 				
+				PrefManager.SaveCurrentCoin(collectedCoin);
 				PrefManager.SaveCurrentScore(collectedScore);
 
 				PrefManager.SavePlayerState(player);
@@ -375,7 +376,7 @@ public class GameManager : MonoBehaviour
 
 		BPFacebook.Instance.InviteFriend((action, state, message) =>
         {
-			if(state == TaskState.Cancel || state == TaskState.Error)
+			if(state == TaskState.Cancel || (state == TaskState.Error && action != FacebookAction.InviteFriend))
 			{
 				ShowGameOver();
 				return;

@@ -38,6 +38,7 @@ public class PauseManager : BaseUIManager
     public void OnClickReplay()
     { 
         SoundManager.Instance.playSfx("click");
+        AudioListener.pause = false;
         Time.timeScale = 1;
         this.Hide(delegate
         {
@@ -50,6 +51,7 @@ public class PauseManager : BaseUIManager
     {
         SoundManager.Instance.playSfx("click");
         CancelInvoke("ReloadScene");
+        AudioListener.pause = false;
         Time.timeScale = 1;
         this.Hide(delegate
         {

@@ -16,7 +16,7 @@ public class PrefabManager : MonoBehaviour {
 	
 	void Awake() {
 		foreach (Transform t in prefabReferences) {
-			if (!Prefabs.ContainsValue(t)) {		
+			if (!Prefabs.ContainsKey(t.name)) {		
 				Prefabs.Add (t.name, t);
 			}
 		}

@@ -235,6 +235,11 @@ public class HomeTests : GameTest
 		ads.OnMoreAdExit();
 		Assert.True(closed);
 		Assert.False(ads.moreAd.activeSelf);
+
+		ads.ParseAdsType(new CrossAdsConfig { EnableMoreAd = true, AdsList = new AdsItem[0] });
+		closed = false;
+		ads.ShowMoreAds(() => closed = true);
+		Assert.True(closed);
 	}
 
 	[Fact]

@@ -28,12 +28,14 @@ public class LevelEndTests : GameTest
 		Host.RunSeconds(2);
 		Assert.Equal("crun", scene.Player.animator.CurrentClip.name);
 		Assert.Contains(Scenes.Effects().oneShots, clip => clip.name == sound);
+		scene.Game.AddCoin(5);
 		Host.RunSeconds(3);
 
 		Assert.Equal(level + 1, PrefManager.GetCurrentLevel());
 		Assert.Equal(lives, PrefManager.CurrentLife());
 		Assert.Equal(checkPoint, PrefManager.GetCurrentCheckPoint());
 		Assert.Equal(700, PrefManager.CurrentScore());
+		Assert.Equal(5, PrefManager.CurrentCoin());
 		Assert.Equal(1, GameContext.Instance.intertitalCount);
 		Assert.Equal("WorldInfoScene", Application.loadedLevelName);
 	}

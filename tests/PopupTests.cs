@@ -90,6 +90,7 @@ public class PopupTests : GameTest
 		Object.FindObjectOfType<PauseManager>().OnClickReplay();
 		Host.RunSeconds(0.5f);
 		Assert.Equal(1f, Time.timeScale);
+		Assert.False(AudioListener.pause);
 		Assert.Equal("WorldInfoScene", Application.loadedLevelName);
 
 		Scenes.Level(GameMode.Classic, 2);
@@ -99,21 +100,25 @@ public class PopupTests : GameTest
 		Object.FindObjectOfType<PauseManager>().OnClickHome();
 		Host.RunSeconds(0.5f);
 		Assert.Equal("HomeScene", Application.loadedLevelName);
+		Assert.False(AudioListener.pause);
 	}
 
 	[Fact]
 	public void PopupsReportTheirButtonOnlyAfterHiding()
 	{
 		List<ButtonName> pressed = new List<ButtonName>();
+		tk2dUICamera touch = new GameObject("tk2dUICamera").AddComponent<tk2dUICamera>();
 		Utils.ShowPopup("Sure?", pressed.Add);
 		Host.RunSeconds(0.5f);
 		PopupManager popup = Object.FindObjectOfType<PopupManager>();
 		Assert.Equal("Sure?", popup.content.text);
+		Assert.Equal(1 << LayerMask.NameToLayer("NGUI"), (int)touch.FilteredMask);
 		popup.OnNoClick();
 		Assert.Empty(pressed);
 		Host.RunSeconds(0.5f);
 		Assert.Equal(new[] { ButtonName.No }, pressed);
 		Assert.True(popup == null);
+		Assert.Equal(-1, (int)touch.FilteredMask);
 
 		QuitManager quit = Scenes.Popup<QuitManager>();
 		quit.RegisterTweenForButtonFinish(pressed.Add);

@@ -137,7 +137,7 @@ namespace MyCrossAdPlugin
 
 		public void ShowMoreAds (TweenCallback callback)
 		{
-			if (enableMoreAd && BPNetworkUtils.IsNetworkAvailable && !isPopupShowed && moreAds != null) {
+			if (enableMoreAd && BPNetworkUtils.IsNetworkAvailable && !isPopupShowed && moreAds != null && moreAds.Length > 0) {
 				if (!isParsed) {
 					BPDebug.LogMessage ("Warning !!! Call ParseAdsType before call this!");
 				}
@@ -160,11 +160,11 @@ namespace MyCrossAdPlugin
 
 		public void ShowFloatAds (FloatAdPos atPos)
 		{
-			if (isFloatAdShowed || !enableFloatAd || floatAds == null) {
+			if (isFloatAdShowed || !enableFloatAd || floatAds == null || floatAds.Length == 0) {
 				return;
 			}
-			isFloatAdShowed = true;
 			if (BPNetworkUtils.IsNetworkAvailable) {
+				isFloatAdShowed = true;
 				if (!isParsed) {
 					BPDebug.LogMessage ("Warning !!! Call ParseAdsType before call this!");
 				}
