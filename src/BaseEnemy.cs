@@ -152,6 +152,10 @@ public class BaseEnemy : MonoBehaviour
 							{
 								this.OnBelowCollideWithPlayer(col);
 							}
+							else
+							{
+								flag = true;
+							}
 						}
 					}
 					if (flag)
@@ -341,7 +345,7 @@ public class BaseEnemy : MonoBehaviour
 	protected bool HasLeftBackground()
 	{
 		Vector2 leftBgRayPos = this.GetLeftBgRayPos();
-		return Physics2D.Linecast(leftBgRayPos, leftBgRayPos + Vector2.right * this.width).collider != null;
+		return Physics2D.Linecast(leftBgRayPos, leftBgRayPos - Vector2.right * this.width).collider != null;
 	}
 
 	private Vector2 GetRightBgRayPos()

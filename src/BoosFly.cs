@@ -34,7 +34,7 @@ public class BoosFly : BaseEnemy
 		}
 		targetX = playerTrans.position.x;
 		float distance = myTransform.position.x - playerTrans.position.x;
-		if(distance > 0 ? distance > xMargin : distance < xMargin)
+		if(distance > 0 ? distance > xMargin : distance < -xMargin)
 		{
 			// Eases toward the player by xSmooth * deltaTime of the gap each frame, about 8 *
 			// 0.016 = 0.13. The result is then clamped to minXAndY.x..maxXAndY.x.
@@ -91,6 +91,7 @@ public class BoosFly : BaseEnemy
 	private void Death()
 	{
 		CancelInvoke("CheckToShoot");
+		CancelInvoke("SpawnEnemy");
 		animator.Play("boss_fire_die");
 		moveController.StopMoving();
 		moveController.MoveDown();

@@ -119,12 +119,12 @@ public class CameraFollow : MonoBehaviour
         }
 
         distance = camTransform.position.x - playerTransform.position.x;
-        if (distance > 0 ? distance > xMargin : distance < xMargin)
+        if (distance > 0 ? distance > xMargin : distance < -xMargin)
             targetX = Mathf.Lerp(camTransform.position.x, playerTransform.position.x, xSmooth * Time.deltaTime);
 
         distance = camTransform.position.y - playerTransform.position.y;
 
-        if (distance > 0 ? distance > yMargin : distance < yMargin)
+        if (distance > 0 ? distance > yMargin : distance < -yMargin)
             targetY = Mathf.Lerp(camTransform.position.y, playerTransform.position.y, ySmooth * Time.deltaTime);
 
         targetX = targetX < minXAndY.x ? minXAndY.x : targetX > maxXAndY.x ? maxXAndY.x : targetX;

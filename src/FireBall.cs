@@ -63,6 +63,10 @@ public class FireBall : BaseEnemy
 
     void Explosion()
     {
+        if (isExploded)
+        {
+            return;
+        }
         isExploded = true;
         animator.Play("explosion");
         StopMoving();

@@ -9,7 +9,7 @@ public class FirePipe : BaseEnemy
 
     private void FireUp()
     {
-        DOTween.Sequence().Append(myTransform.DOMoveY(myTransform.position.y + heigh, delay).SetEase(Ease.Linear)).AppendCallback(delegate
+        DOTween.Sequence().SetTarget(this).Append(myTransform.DOMoveY(myTransform.position.y + heigh, delay).SetEase(Ease.Linear)).AppendCallback(delegate
         {
             FireDown();
         });
@@ -17,7 +17,7 @@ public class FirePipe : BaseEnemy
 
     private void FireDown()
     {
-        DOTween.Sequence().Append(myTransform.DOMoveY(myTransform.position.y - heigh, delay).SetEase(Ease.Linear)).AppendInterval(delay).AppendCallback(delegate
+        DOTween.Sequence().SetTarget(this).Append(myTransform.DOMoveY(myTransform.position.y - heigh, delay).SetEase(Ease.Linear)).AppendInterval(delay).AppendCallback(delegate
         {
             FireUp();
         });
@@ -25,7 +25,7 @@ public class FirePipe : BaseEnemy
 
     public override void DoActiveAction()
     {
-        DOTween.Sequence().AppendInterval(startDelay).AppendCallback(delegate
+        DOTween.Sequence().SetTarget(this).AppendInterval(startDelay).AppendCallback(delegate
         {
             FireUp();
         });

@@ -34,7 +34,7 @@ public class Fish : BaseEnemy
 	
 	void InvertSwim(){
 		DG.Tweening.Sequence sequence = DOTween.Sequence ();
-		sequence.AppendInterval (duration).OnComplete (() => {
+		sequence.SetTarget (gameObject).AppendInterval (duration).OnComplete (() => {
 			movingLeft = !movingLeft;
 			if(movingLeft){
 				myTransform.localScale = Vector3.one;
@@ -48,7 +48,7 @@ public class Fish : BaseEnemy
 	public void Death(){
 		if (!isDeath) {
 			GetComponent<Collider2D> ().enabled = false;
-			tweener.Pause ();
+			tweener.Kill ();
 			DOTween.Kill (gameObject);
 			isDeath = true;
 			animator.Stop ();

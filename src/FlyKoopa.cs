@@ -36,7 +36,7 @@ public class FlyKoopa : BaseEnemy
     private void InvertFly()
     {
         DG.Tweening.Sequence autoRelease = DOTween.Sequence();
-        autoRelease.AppendInterval(duration).OnComplete(delegate
+        autoRelease.SetTarget(this).AppendInterval(duration).OnComplete(delegate
         {
             movingLeft = !movingLeft;
             if (movingLeft)

@@ -32,7 +32,7 @@ public class Jellyfish : BaseEnemy {
 
 		Sequence sequences = DOTween.Sequence ();
 		// ySwimDistanceDown doubles as a 0.1 s pause before the swim starts.
-		sequences.AppendInterval (ySwimDistanceDown).AppendCallback (delegate() {
+		sequences.SetTarget (gameObject).AppendInterval (ySwimDistanceDown).AppendCallback (delegate() {
 			// Moves 0.6 in +x and 1 in +y from wherever the jellyfish is when the pause ends.
 			Vector3 toPos = new Vector3 (myTransform.position.x + xSwimDistance, myTransform.position.y + ySwimDistance, myTransform.position.z);
 			MoveToPos (toPos, speed, delegate() {
@@ -54,7 +54,7 @@ public class Jellyfish : BaseEnemy {
         animator.Play("jellyfish_swim");
 
 		Sequence sequences = DOTween.Sequence ();
-		sequences.AppendInterval (ySwimDistanceDown).AppendCallback (delegate() {
+		sequences.SetTarget (gameObject).AppendInterval (ySwimDistanceDown).AppendCallback (delegate() {
             Vector3 toPos = new Vector3(myTransform.position.x - xSwimDistance, myTransform.position.y + ySwimDistance, myTransform.position.z);
 			MoveToPos (toPos, speed, delegate() {
                 int[] moveIds = { SWIM_SLOW_UP, SWIM_SLOW_DOWN, SWIM_UP_LEFT, SWIM_UP_RIGHT, SWIM_UP_LEFT, SWIM_UP_RIGHT };
@@ -71,7 +71,7 @@ public class Jellyfish : BaseEnemy {
 		float duration = distance / speed;
 		if (callback != null) {
 			// Only this path stores the tween in sequence, which FallDeath kills to stop the move
-			// chain.
+			// chain; the swims' pauses and the free fall are killed through their target.
 			sequence = DOTween.Sequence ();
 			sequence.Append (myTransform.DOMove (toPos, duration)).AppendCallback (callback);
 		} else {
@@ -109,7 +109,7 @@ public class Jellyfish : BaseEnemy {
 		float toPosY = 1f;
 		float duration = toPosY / slowSpeed;
 		Sequence sequences = DOTween.Sequence ();
-		sequences.Append (myTransform.DOLocalMoveY(toPosY, duration)).AppendCallback (delegate() {
+		sequences.SetTarget (gameObject).Append (myTransform.DOLocalMoveY(toPosY, duration)).AppendCallback (delegate() {
             int[] moveIds = { SWIM_SLOW_UP, SWIM_SLOW_DOWN, SWIM_UP_LEFT, SWIM_UP_RIGHT, SWIM_UP_LEFT, SWIM_UP_RIGHT };
             if (myTransform.position.y < 0) moveIds = new int[] { SWIM_SLOW_UP, SWIM_UP_LEFT, SWIM_UP_RIGHT };
     		int nextSwim = moveIds[Random.Range(0, moveIds.Length)];

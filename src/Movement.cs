@@ -54,7 +54,7 @@ public class Movement : MonoBehaviour {
 	}
 
 	void FlipX() {
-		DOTween.Sequence().AppendInterval(duration).OnComplete(delegate() {
+		DOTween.Sequence().SetTarget(this).AppendInterval(duration).OnComplete(delegate() {
 				movingLeft = !movingLeft;
 				if(movingLeft) {
 					sprite.scale = Vector3.one;

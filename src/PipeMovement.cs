@@ -17,14 +17,14 @@ public class PipeMovement : MonoBehaviour
 
 	void MoveHoriziontal (float distance, System.Action callback)
 	{
-		DOTween.Sequence ().Append (myTransform.DOMoveX (myTransform.position.x + distance, distance < 0 ? -distance : distance / movePipeSpeed)).AppendCallback (delegate() {
+		DOTween.Sequence ().Append (myTransform.DOMoveX (myTransform.position.x + distance, (distance < 0 ? -distance : distance) / movePipeSpeed)).AppendCallback (delegate() {
 			callback ();
 		});
 	}
 
 	void MoveVertical (float distance, System.Action callback)
 	{
-		DOTween.Sequence ().Append (myTransform.DOMoveY (myTransform.position.y + distance, distance < 0 ? -distance : distance / movePipeSpeed)).AppendCallback (delegate() {
+		DOTween.Sequence ().Append (myTransform.DOMoveY (myTransform.position.y + distance, (distance < 0 ? -distance : distance) / movePipeSpeed)).AppendCallback (delegate() {
 			callback ();
 		});
 	}

@@ -376,7 +376,7 @@ public class Player : MonoBehaviour
                                 }
                             }
 
-                            if (rs)
+                            if (rs && (state != CharacterState.JUMPING || keyJumpDown || Input.GetKeyDown(KeyCode.Space)))
                             {
                                 if (state == CharacterState.JUMPING)
                                 {
@@ -411,7 +411,7 @@ public class Player : MonoBehaviour
                                 Mathf.Sqrt(2f * (state == CharacterState.SHITDOWN ? jumpHeight * 0.2f : jumpHeight) * -gravity);
                             if(forceMoving == false) 
                             {
-                            	animator.Play(isSwimEnable?swimClipName: state == CharacterState.SHITDOWN? "shitdown" :jumpClipName);
+                            	animator.Play(isSwimEnable?swimClipName: state == CharacterState.SHITDOWN? shitdownClipName :jumpClipName);
                             	if(isSwimEnable == false) SoundManager.Instance.playSfx(bodyState == BodyState.LARGE ? "jump_big" : "jump_small");
                             }
                             state = CharacterState.JUMPING;

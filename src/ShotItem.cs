@@ -17,6 +17,7 @@ public class ShotItem : ObjectBase
 	
 	private void FreeFall(){
 		GetComponent<Rigidbody2D> ().velocity = Vector3.down * 4;
+		CancelInvoke ("OnAutoRelease");
 		Invoke ("OnAutoRelease", 3);
 	}
 	

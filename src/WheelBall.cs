@@ -15,8 +15,10 @@ public class WheelBall : DynamicObjectBase
 		{
 			GameManager.Instance.Player.OnDangerousCollide();
 		}else if (col.CompareTag("Background") || col.CompareTag("OneWayPlatform")) {
-			if(!forceAdded)
+			if(!forceAdded) {
 				GetComponent<Rigidbody2D> ().velocity = new Vector2 (-4, 3);
+				forceAdded = true;
+			}
 		}else if (col.CompareTag("Boundary")){
 			Destroy (gameObject);
 		}

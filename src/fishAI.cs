@@ -27,7 +27,7 @@ public class fishAI : BaseEnemy
 	public void SwimUpLeft(){
 		animator.StopAndResetFrame ();
 		animator.Play ("jellyfish_swim");
-		DOTween.Sequence ().AppendInterval (ySwimDistanceDown).AppendCallback (() => {
+		DOTween.Sequence ().SetTarget (gameObject).AppendInterval (ySwimDistanceDown).AppendCallback (() => {
 			Vector3 toPos = new Vector3(myTransform.position.x + xSwimDistance, myTransform.position.y + ySwimDistance, myTransform.position.z);
 			MoveToPos(toPos, speed, ()=>{
 				
@@ -45,7 +45,7 @@ public class fishAI : BaseEnemy
 	public void SwimUpRight(){
 		animator.StopAndResetFrame ();
 		animator.Play ("jellyfish_swim");
-		DOTween.Sequence ().AppendInterval (ySwimDistanceDown).AppendCallback (() => {
+		DOTween.Sequence ().SetTarget (gameObject).AppendInterval (ySwimDistanceDown).AppendCallback (() => {
 			Vector3 toPos = new Vector3(myTransform.position.x - xSwimDistance, myTransform.position.y + ySwimDistance, myTransform.position.z);
 			
 			MoveToPos(toPos, speed, ()=>{
@@ -65,7 +65,7 @@ public class fishAI : BaseEnemy
 		float duration = Vector3.Distance (myTransform.position, toPos) / speed;
 		if (callback != null) {
 			Sequence sequence = DOTween.Sequence ();
-			sequence.Append (myTransform.DOMove (toPos, duration)).AppendCallback (callback);
+			sequence.SetTarget (gameObject).Append (myTransform.DOMove (toPos, duration)).AppendCallback (callback);
 		} else {
 			myTransform.DOMove (toPos, duration);
 		}
@@ -107,7 +107,7 @@ public class fishAI : BaseEnemy
 		float durToDown = localDown / slowSpeed;
 
 		Sequence sequence = DOTween.Sequence ();
-		sequence.Append (myTransform.DOLocalMoveY(localDown, durToDown)).AppendCallback (()=>{
+		sequence.SetTarget (gameObject).Append (myTransform.DOLocalMoveY(localDown, durToDown)).AppendCallback (()=>{
 			int[] riskyMoves = new int[]{2,3,0,1,0,1};
 			if(myTransform.position.y < lowThreadhold){
 				riskyMoves = new int[]{2,0,1};
@@ -129,6 +129,7 @@ public class fishAI : BaseEnemy
 	}
 	
 	public void FallDeath(){
+		DOTween.Kill (gameObject);
 		animator.Play ("jellyfish_death");
 		Vector3 toPos = new Vector3(myTransform.position.x, myTransform.position.y - 10f, myTransform.position.z);
 		MoveToPos (toPos, speed, () => {

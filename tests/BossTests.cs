@@ -129,13 +129,17 @@ public class BossTests : GameTest
 	{
 		Level level = Scenes.Level(GameMode.Classic);
 		ShotItem shot = PoolUtil.Spawn<ShotItem>("ShotItem", V(4.1f, 0.5f));
-		shot.Shoot(true, 3);
+		shot.Shoot(true, 1);
 		level.Player.transform.position = V(4, 1.05f);
 		Host.RunSeconds(0.2f);
 
 		Assert.True(shot.GetComponent<Rigidbody2D>().velocity.y < 0);
 		Assert.True(level.Player.Controller.velocity.y > 0);
 		Assert.Equal(3, PrefManager.CurrentLife());
+		Host.RunSeconds(2);
+		Assert.True(shot.gameObject.activeSelf);
+		Host.RunSeconds(1);
+		Assert.False(shot.gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -95,9 +95,16 @@ public class MovementTests : GameTest
 		PrefManager.SetBool(PrefKey.DoubleJumpEnable, true);
 		Level level = Scenes.Level(GameMode.Classic);
 		Host.Step();
-		Hold(KeyCode.Space, 0.02f);
-		Host.RunSeconds(0.3f);
+		Host.PressKey(KeyCode.Space);
+		Host.Step();
 		float falling = level.Player.Controller.velocity.y;
+		for (int frame = 0; frame < 18; frame++)
+		{
+			Host.Step();
+			Assert.True(level.Player.Controller.velocity.y < falling);
+			falling = level.Player.Controller.velocity.y;
+		}
+		Host.ReleaseKey(KeyCode.Space);
 		Hold(KeyCode.Space, 0.02f);
 
 		Assert.True(level.Player.Controller.velocity.y > falling + 3);

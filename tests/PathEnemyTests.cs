@@ -103,6 +103,34 @@ public class PathEnemyTests : GameTest
 	}
 
 	[Fact]
+	public void FishAIAndJellyfishHitInTheirFreeFallStayDead()
+	{
+		Scenes.Level(GameMode.Classic);
+		Jellyfish jelly = Scenes.Enemy<Jellyfish>(V(4, 5.5f), Const.ENEMY_TAG, 0.5f, 0.5f, j => { j.speed = 1; j.slowSpeed = 1; });
+		fishAI fish = Scenes.Enemy<fishAI>(V(-4, 5.5f), Const.ENEMY_TAG, 0.5f, 0.5f, f => { f.speed = 4; f.slowSpeed = 1; });
+		Scenes.FireBall(V(4, 3), Vector2.zero);
+		Scenes.FireBall(V(-4, 3), Vector2.zero);
+		Host.RunSeconds(2.5f);
+
+		Assert.Equal("jellyfish_death", jelly.GetComponent<tk2dSpriteAnimator>().CurrentClip.name);
+		Assert.Equal("jellyfish_death", fish.GetComponent<tk2dSpriteAnimator>().CurrentClip.name);
+		Assert.True(jelly.transform.position.y < 3);
+		Assert.True(fish.transform.position.y < 0);
+	}
+
+	[Fact]
+	public void APathGoombaTurnsAtEachEndUntilAFireballKillsIt()
+	{
+		Scenes.Level(GameMode.Classic);
+		Goomba goomba = Scenes.Enemy<Goomba>(V(4, 0.25f), Const.GOOMBA_TAG, 0.5f, 0.5f, null, V(4, 0.25f), V(5, 0.25f));
+		Host.RunSeconds(0.6f);
+		Assert.Equal(-1f, goomba.GetComponent<tk2dSprite>().scale.x);
+		Scenes.FireBall(goomba.transform.position + Vector3.right * 0.6f, new Vector2(-6, 0));
+		Host.RunSeconds(0.6f);
+		Assert.Equal(-1f, goomba.GetComponent<tk2dSprite>().scale.x);
+	}
+
+	[Fact]
 	public void ABirdFliesItsPathOnceFasterAtFirstAndFallsWhenHit()
 	{
 		Scenes.Level(GameMode.Classic);

@@ -82,6 +82,13 @@ public class WalkingEnemyTests : GameTest
 		Assert.True(walker.transform.position.x > -2.25f);
 		Assert.Equal(MoveState.FALLING, ledge.GetComponent<Movement>().MoveState);
 		Assert.True(ledge.transform.position.y < 3.25f);
+
+		Scenes.Ground(new Vector2(4.5f, 5.5f), new Vector2(2, 1));
+		Scenes.Ground(new Vector2(2, 5.5f), new Vector2(1.6f, 1));
+		Goomba gap = Goomba(4.2f, 6.25f);
+		Host.RunSeconds(1);
+		Assert.Equal(MoveState.MOVING_LEFT, gap.GetComponent<Movement>().MoveState);
+		Assert.Equal(6.25f, gap.transform.position.y);
 	}
 
 	[Fact]

@@ -1,6 +1,6 @@
 // Stand-in for HOTween (Holoville.HOTween): a transform moved along the points of an HOPath over
-// a duration, once or back and forth, driven each frame on scaled time by a hidden updater object
-// that is kept across scenes.
+// a duration, once or back and forth until paused or killed, driven each frame on scaled time by
+// a hidden updater object that is kept across scenes.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -68,6 +68,7 @@ namespace Holoville.HOTween
 		internal float duration;
 		internal float elapsed;
 		internal bool paused;
+		internal bool killed;
 		internal Vector3 offset;
 
 		public float timeScale = 1f;
@@ -75,6 +76,11 @@ namespace Holoville.HOTween
 		public void Pause()
 		{
 			paused = true;
+		}
+
+		public void Kill()
+		{
+			killed = true;
 		}
 
 		/// <summary>Starts again from the start, carried to where the target is now.</summary>
@@ -87,7 +93,7 @@ namespace Holoville.HOTween
 
 		internal bool Update(float dt)
 		{
-			if (target == null)
+			if (target == null || killed)
 			{
 				return false;
 			}
