@@ -52,9 +52,9 @@ internal class ApplicationChrome
 
 	private static States _navigationBarState = States.Unknown;
 
-	private static uint _statusBarColor = 4278190080u;
+	private static uint _statusBarColor = DEFAULT_BACKGROUND_COLOR;
 
-	private static uint _navigationBarColor = 4278190080u;
+	private static uint _navigationBarColor = DEFAULT_BACKGROUND_COLOR;
 
 	private static bool _isStatusBarTranslucent = false;
 
@@ -166,37 +166,37 @@ internal class ApplicationChrome
 
 	private static void applyUIStatesAndroid()
 	{
-		int num = 0;
-		int num2 = 0;
+		int windowFlags = 0;
+		int uiVisibility = 0;
 		if (ApplicationChrome._dimmed)
 		{
-			num2 |= 1;
+			uiVisibility |= ApplicationChrome.VIEW_SYSTEM_UI_FLAG_LOW_PROFILE;
 		}
-		if (ApplicationChrome._navigationBarColor != 4278190080u || ApplicationChrome._statusBarColor != 4278190080u)
+		if (ApplicationChrome._navigationBarColor != ApplicationChrome.DEFAULT_BACKGROUND_COLOR || ApplicationChrome._statusBarColor != ApplicationChrome.DEFAULT_BACKGROUND_COLOR)
 		{
-			num |= ApplicationChrome.WINDOW_FLAG_DRAWS_SYSTEM_BAR_BACKGROUNDS;
+			windowFlags |= ApplicationChrome.WINDOW_FLAG_DRAWS_SYSTEM_BAR_BACKGROUNDS;
 		}
 		switch (ApplicationChrome._statusBarState)
 		{
 			case States.Visible:
 				ApplicationChrome._isStatusBarTranslucent = false;
-				num |= ApplicationChrome.WINDOW_FLAG_FORCE_NOT_FULLSCREEN;
+				windowFlags |= ApplicationChrome.WINDOW_FLAG_FORCE_NOT_FULLSCREEN;
 				break;
 			case States.VisibleOverContent:
 				ApplicationChrome._isStatusBarTranslucent = false;
-				num |= ApplicationChrome.WINDOW_FLAG_FORCE_NOT_FULLSCREEN | ApplicationChrome.WINDOW_FLAG_LAYOUT_IN_SCREEN;
-				num2 |= ApplicationChrome.WINDOW_FLAG_FULLSCREEN;
+				windowFlags |= ApplicationChrome.WINDOW_FLAG_FORCE_NOT_FULLSCREEN | ApplicationChrome.WINDOW_FLAG_LAYOUT_IN_SCREEN;
+				uiVisibility |= ApplicationChrome.WINDOW_FLAG_FULLSCREEN;
 				break;
 			case States.TranslucentOverContent:
 				ApplicationChrome._isStatusBarTranslucent = true;
-				num |= ApplicationChrome.WINDOW_FLAG_FORCE_NOT_FULLSCREEN | ApplicationChrome.WINDOW_FLAG_LAYOUT_IN_SCREEN | ApplicationChrome.WINDOW_FLAG_TRANSLUCENT_STATUS;
-				num2 |= ApplicationChrome.WINDOW_FLAG_FULLSCREEN;
+				windowFlags |= ApplicationChrome.WINDOW_FLAG_FORCE_NOT_FULLSCREEN | ApplicationChrome.WINDOW_FLAG_LAYOUT_IN_SCREEN | ApplicationChrome.WINDOW_FLAG_TRANSLUCENT_STATUS;
+				uiVisibility |= ApplicationChrome.WINDOW_FLAG_FULLSCREEN;
 				break;
 			case States.Hidden:
-				num |= ApplicationChrome.WINDOW_FLAG_FULLSCREEN | ApplicationChrome.WINDOW_FLAG_LAYOUT_IN_SCREEN;
+				windowFlags |= ApplicationChrome.WINDOW_FLAG_FULLSCREEN | ApplicationChrome.WINDOW_FLAG_LAYOUT_IN_SCREEN;
 				if (ApplicationChrome._isStatusBarTranslucent)
 				{
-					num |= ApplicationChrome.WINDOW_FLAG_TRANSLUCENT_STATUS;
+					windowFlags |= ApplicationChrome.WINDOW_FLAG_TRANSLUCENT_STATUS;
 				}
 				break;
 		}
@@ -204,22 +204,22 @@ internal class ApplicationChrome
 		{
 			case States.Visible:
 				ApplicationChrome._isNavigationBarTranslucent = false;
-				num2 |= ApplicationChrome.VIEW_SYSTEM_UI_FLAG_LAYOUT_STABLE;
+				uiVisibility |= ApplicationChrome.VIEW_SYSTEM_UI_FLAG_LAYOUT_STABLE;
 				break;
 			case States.VisibleOverContent:
 				ApplicationChrome._isNavigationBarTranslucent = false;
-				num2 |= ApplicationChrome.VIEW_SYSTEM_UI_FLAG_LAYOUT_HIDE_NAVIGATION | ApplicationChrome.VIEW_SYSTEM_UI_FLAG_LAYOUT_STABLE;
+				uiVisibility |= ApplicationChrome.VIEW_SYSTEM_UI_FLAG_LAYOUT_HIDE_NAVIGATION | ApplicationChrome.VIEW_SYSTEM_UI_FLAG_LAYOUT_STABLE;
 				break;
 			case States.TranslucentOverContent:
 				ApplicationChrome._isNavigationBarTranslucent = true;
-				num |= ApplicationChrome.WINDOW_FLAG_TRANSLUCENT_NAVIGATION;
-				num2 |= ApplicationChrome.VIEW_SYSTEM_UI_FLAG_LAYOUT_HIDE_NAVIGATION | ApplicationChrome.VIEW_SYSTEM_UI_FLAG_LAYOUT_STABLE;
+				windowFlags |= ApplicationChrome.WINDOW_FLAG_TRANSLUCENT_NAVIGATION;
+				uiVisibility |= ApplicationChrome.VIEW_SYSTEM_UI_FLAG_LAYOUT_HIDE_NAVIGATION | ApplicationChrome.VIEW_SYSTEM_UI_FLAG_LAYOUT_STABLE;
 				break;
 			case States.Hidden:
-				num2 |= ApplicationChrome.VIEW_SYSTEM_UI_FLAG_HIDE_NAVIGATION | ApplicationChrome.VIEW_SYSTEM_UI_FLAG_FULLSCREEN | ApplicationChrome.VIEW_SYSTEM_UI_FLAG_IMMERSIVE_STICKY;
+				uiVisibility |= ApplicationChrome.VIEW_SYSTEM_UI_FLAG_HIDE_NAVIGATION | ApplicationChrome.VIEW_SYSTEM_UI_FLAG_FULLSCREEN | ApplicationChrome.VIEW_SYSTEM_UI_FLAG_IMMERSIVE_STICKY;
 				if (ApplicationChrome._isNavigationBarTranslucent)
 				{
-					num |= ApplicationChrome.WINDOW_FLAG_TRANSLUCENT_NAVIGATION;
+					windowFlags |= ApplicationChrome.WINDOW_FLAG_TRANSLUCENT_NAVIGATION;
 				}
 				break;
 		}
@@ -227,17 +227,17 @@ internal class ApplicationChrome
 		{
 			Screen.fullScreen = false;
 		}
-		ApplicationChrome.setFlags(num);
-		ApplicationChrome.setSystemUiVisibility(num2);
+		ApplicationChrome.setFlags(windowFlags);
+		ApplicationChrome.setSystemUiVisibility(uiVisibility);
 	}
 
 	private static void runOnAndroidUiThread(Action target)
 	{
-		using (AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		{
-			using (AndroidJavaObject androidJavaObject = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity"))
+			using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
 			{
-				androidJavaObject.Call("runOnUiThread", new object[]
+				activity.Call("runOnUiThread", new object[]
 				{
 					new AndroidJavaRunnable(target.Invoke)
 				});
@@ -256,15 +256,15 @@ internal class ApplicationChrome
 
 	private static void setSystemUiVisibilityInThread()
 	{
-		using (AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		{
-			using (AndroidJavaObject androidJavaObject = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity"))
+			using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
 			{
-				using (AndroidJavaObject androidJavaObject2 = androidJavaObject.Call<AndroidJavaObject>("getWindow", new object[0]))
+				using (AndroidJavaObject window = activity.Call<AndroidJavaObject>("getWindow", new object[0]))
 				{
-					using (AndroidJavaObject androidJavaObject3 = androidJavaObject2.Call<AndroidJavaObject>("getDecorView", new object[0]))
+					using (AndroidJavaObject decorView = window.Call<AndroidJavaObject>("getDecorView", new object[0]))
 					{
-						androidJavaObject3.Call("setSystemUiVisibility", new object[]
+						decorView.Call("setSystemUiVisibility", new object[]
 						{
 							ApplicationChrome.systemUiVisibilityValue
 						});
@@ -285,13 +285,13 @@ internal class ApplicationChrome
 
 	private static void setFlagsInThread()
 	{
-		using (AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		{
-			using (AndroidJavaObject androidJavaObject = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity"))
+			using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
 			{
-				using (AndroidJavaObject androidJavaObject2 = androidJavaObject.Call<AndroidJavaObject>("getWindow", new object[0]))
+				using (AndroidJavaObject window = activity.Call<AndroidJavaObject>("getWindow", new object[0]))
 				{
-					androidJavaObject2.Call("setFlags", new object[]
+					window.Call("setFlags", new object[]
 					{
 						ApplicationChrome.flagsValue,
 						-1
@@ -308,17 +308,17 @@ internal class ApplicationChrome
 
 	private static void applyUIColorsAndroidInThread()
 	{
-		using (AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		{
-			using (AndroidJavaObject androidJavaObject = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity"))
+			using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
 			{
-				using (AndroidJavaObject androidJavaObject2 = androidJavaObject.Call<AndroidJavaObject>("getWindow", new object[0]))
+				using (AndroidJavaObject window = activity.Call<AndroidJavaObject>("getWindow", new object[0]))
 				{
-					androidJavaObject2.Call("setStatusBarColor", new object[]
+					window.Call("setStatusBarColor", new object[]
 					{
 						(int)ApplicationChrome._statusBarColor
 					});
-					androidJavaObject2.Call("setNavigationBarColor", new object[]
+					window.Call("setNavigationBarColor", new object[]
 					{
 						(int)ApplicationChrome._navigationBarColor
 					});
