@@ -84,9 +84,9 @@ public class BaseEnemy : MonoBehaviour
 			return;
 		}
 		this.distance = this.playerTrans.position.x - this.myTransform.position.x;
-		float num = (this.playerTrans.position.x >= this.myTransform.position.x) ? this.activeRangeRight : this.activeRangeLeft;
+		float activeRange = (this.playerTrans.position.x >= this.myTransform.position.x) ? this.activeRangeRight : this.activeRangeLeft;
 		this.distance = ((this.distance <= 0f) ? (-this.distance) : this.distance);
-		if (this.distance > num + 5f)
+		if (this.distance > activeRange + 5f)
 		{
 			if (this.currentCheckActiveDuration != 0.5f)
 			{
@@ -101,7 +101,7 @@ public class BaseEnemy : MonoBehaviour
 			base.CancelInvoke("DoCheckActive");
 			base.InvokeRepeating("DoCheckActive", 0f, this.currentCheckActiveDuration);
 		}
-		if (this.distance < num)
+		if (this.distance < activeRange)
 		{
 			this.isActive = true;
 			this.DoActiveAction();
@@ -115,8 +115,7 @@ public class BaseEnemy : MonoBehaviour
 		{
 			return;
 		}
-		string tag;
-		switch (tag = col.tag)
+		switch (col.tag)
 		{
 		case "Player":
 			if (!this.isCollidingWithPlayer)
@@ -128,18 +127,18 @@ public class BaseEnemy : MonoBehaviour
 				}
 				else
 				{
-					bool flag = true;
+					bool isSideTouch = true;
 					if (!this.player.Controller.isGrounded)
 					{
-						Vector3 a = this.player.CurrentPosition();
+						Vector3 playerPos = this.player.CurrentPosition();
 						Vector3 position = this.myTransform.position;
-						Vector2 vector = new Vector2(this.player.Scaler.CurrentWidth, this.player.Scaler.CurrentHeigh);
-						Vector2 vector2 = new Vector2(this.width, this.heigh);
-						float num = a.x - position.x;
-						num = ((num <= 0f) ? (-num) : num);
-						if (num <= (vector.x + vector2.x) * 0.5f)
+						Vector2 playerSize = new Vector2(this.player.Scaler.CurrentWidth, this.player.Scaler.CurrentHeigh);
+						Vector2 size = new Vector2(this.width, this.heigh);
+						float xDistance = playerPos.x - position.x;
+						xDistance = ((xDistance <= 0f) ? (-xDistance) : xDistance);
+						if (xDistance <= (playerSize.x + size.x) * 0.5f)
 						{
-							flag = false;
+							isSideTouch = false;
 							if (this.CollideFromAbove(col))
 							{
 								if (!this.isBonus)
@@ -154,15 +153,15 @@ public class BaseEnemy : MonoBehaviour
 							}
 							else
 							{
-								flag = true;
+								isSideTouch = true;
 							}
 						}
 					}
-					if (flag)
+					if (isSideTouch)
 					{
 						if (base.tag.Equals("KoopaRoot"))
 						{
-							if (this.moveController.MoveState == 0)
+							if (this.moveController.MoveState == MoveState.STOP)
 							{
 								if (!this.isBonus)
 								{
@@ -268,10 +267,10 @@ public class BaseEnemy : MonoBehaviour
 
 	private Vector2 GetAboveRayPos()
 	{
-		Vector2 vector = this.myTransform.position;
-		vector.y += this.heigh * 0.5f + this.rayCastMargin;
-		vector.x -= this.width * 0.5f;
-		return vector;
+		Vector2 rayPos = this.myTransform.position;
+		rayPos.y += this.heigh * 0.5f + this.rayCastMargin;
+		rayPos.x -= this.width * 0.5f;
+		return rayPos;
 	}
 
 	protected bool CollideFromAbove(Collider2D col)
@@ -282,9 +281,9 @@ public class BaseEnemy : MonoBehaviour
 
 	private Vector2 GetRightRayPos()
 	{
-		Vector2 vector = this.myTransform.position;
-		vector.x += this.width * 0.5f + this.rayCastMargin;
-		return vector;
+		Vector2 rayPos = this.myTransform.position;
+		rayPos.x += this.width * 0.5f + this.rayCastMargin;
+		return rayPos;
 	}
 
 	protected bool CollideFromRight(Collider2D col)
@@ -295,17 +294,17 @@ public class BaseEnemy : MonoBehaviour
 
 	private Vector2 GetLeftRayPos()
 	{
-		Vector2 vector = this.myTransform.position;
-		vector.x -= this.width * 0.5f + this.rayCastMargin;
-		return vector;
+		Vector2 rayPos = this.myTransform.position;
+		rayPos.x -= this.width * 0.5f + this.rayCastMargin;
+		return rayPos;
 	}
 
 	private Vector2 GetLeftEntryPipeRayPos()
 	{
-		Vector2 vector = this.myTransform.position;
-		vector.x -= this.width * 0.5f + this.rayCastMargin;
-		vector.y -= this.heigh * 0.5f - this.rayCastMargin;
-		return vector;
+		Vector2 rayPos = this.myTransform.position;
+		rayPos.x -= this.width * 0.5f + this.rayCastMargin;
+		rayPos.y -= this.heigh * 0.5f - this.rayCastMargin;
+		return rayPos;
 	}
 
 	protected bool CollideFromLeft(Collider2D col)
@@ -322,10 +321,10 @@ public class BaseEnemy : MonoBehaviour
 
 	private Vector2 GetBelowRayPos()
 	{
-		Vector2 vector = this.myTransform.position;
-		vector.x -= this.width * 0.5f;
-		vector.y -= this.heigh * 0.5f + this.rayCastMargin;
-		return vector;
+		Vector2 rayPos = this.myTransform.position;
+		rayPos.x -= this.width * 0.5f;
+		rayPos.y -= this.heigh * 0.5f + this.rayCastMargin;
+		return rayPos;
 	}
 
 	protected bool CollideFromBelow(Collider2D col)
@@ -336,10 +335,10 @@ public class BaseEnemy : MonoBehaviour
 
 	private Vector2 GetLeftBgRayPos()
 	{
-		Vector2 vector = this.myTransform.position;
-		vector.x -= this.width * 0.5f + this.rayCastMargin;
-		vector.y -= this.heigh * 0.5f + 2f * this.rayCastMargin;
-		return vector;
+		Vector2 rayPos = this.myTransform.position;
+		rayPos.x -= this.width * 0.5f + this.rayCastMargin;
+		rayPos.y -= this.heigh * 0.5f + 2f * this.rayCastMargin;
+		return rayPos;
 	}
 
 	protected bool HasLeftBackground()
@@ -350,10 +349,10 @@ public class BaseEnemy : MonoBehaviour
 
 	private Vector2 GetRightBgRayPos()
 	{
-		Vector2 vector = this.myTransform.position;
-		vector.x += this.width * 0.5f + this.rayCastMargin;
-		vector.y -= this.heigh * 0.5f + 2f * this.rayCastMargin;
-		return vector;
+		Vector2 rayPos = this.myTransform.position;
+		rayPos.x += this.width * 0.5f + this.rayCastMargin;
+		rayPos.y -= this.heigh * 0.5f + 2f * this.rayCastMargin;
+		return rayPos;
 	}
 
 	protected bool HasRightBackground()

@@ -44,9 +44,9 @@ public abstract class BaseUIManager : MonoBehaviour
 			{
 				if (this.tweens[i].delay + this.tweens[i].duration > this.tweens[j].delay + this.tweens[j].duration)
 				{
-					UITweener uITweener = this.tweens[j];
+					UITweener tween = this.tweens[j];
 					this.tweens[j] = this.tweens[i];
-					this.tweens[i] = uITweener;
+					this.tweens[i] = tween;
 				}
 			}
 		}
@@ -103,10 +103,10 @@ public abstract class BaseUIManager : MonoBehaviour
 	{
 		if (!this.isShowed)
 		{
-			tk2dUICamera tk2dUICamera = UnityEngine.Object.FindObjectOfType(typeof(tk2dUICamera)) as tk2dUICamera;
-			if (tk2dUICamera != null)
+			tk2dUICamera uiCamera = UnityEngine.Object.FindObjectOfType(typeof(tk2dUICamera)) as tk2dUICamera;
+			if (uiCamera != null)
 			{
-				this.tk2dInitLayerMark = tk2dUICamera.FilteredMask;
+				this.tk2dInitLayerMark = uiCamera.FilteredMask;
 			}
 			this.isShowed = true;
 			this.ActivePopup();
@@ -155,19 +155,19 @@ public abstract class BaseUIManager : MonoBehaviour
 
 	private void DisableTk2dTouchEvent()
 	{
-		tk2dUICamera tk2dUICamera = UnityEngine.Object.FindObjectOfType(typeof(tk2dUICamera)) as tk2dUICamera;
-		if (tk2dUICamera != null)
+		tk2dUICamera uiCamera = UnityEngine.Object.FindObjectOfType(typeof(tk2dUICamera)) as tk2dUICamera;
+		if (uiCamera != null)
 		{
-			tk2dUICamera.AssignRaycastLayerMask((LayerMask)(1 << LayerMask.NameToLayer("NGUI")));
+			uiCamera.AssignRaycastLayerMask(1 << LayerMask.NameToLayer("NGUI"));
 		}
 	}
 
 	private void EnableTk2dTouchEvent()
 	{
-		tk2dUICamera tk2dUICamera = UnityEngine.Object.FindObjectOfType(typeof(tk2dUICamera)) as tk2dUICamera;
-		if (tk2dUICamera != null)
+		tk2dUICamera uiCamera = UnityEngine.Object.FindObjectOfType(typeof(tk2dUICamera)) as tk2dUICamera;
+		if (uiCamera != null)
 		{
-			tk2dUICamera.AssignRaycastLayerMask(this.tk2dInitLayerMark);
+			uiCamera.AssignRaycastLayerMask(this.tk2dInitLayerMark);
 		}
 	}
 
