@@ -35,7 +35,7 @@ public class ObjectBase : MonoBehaviour
 	/// </summary>
 	private Vector2 GetBelowRayPos()
 	{
-		Vector2 belowRay = (Vector2)myTransform.position;
+		Vector2 belowRay = myTransform.position;
 		belowRay.x -= width/2 - widthPadding;
 		belowRay.y -= heigh/2 + rayCastMargin;
 		return belowRay;
@@ -67,7 +67,7 @@ public class ObjectBase : MonoBehaviour
 
 	private Vector2 GetAboveRayPos()
 	{
-		Vector2 aboveRay = (Vector2)myTransform.position;
+		Vector2 aboveRay = myTransform.position;
 		aboveRay.y += heigh/2 + rayCastMargin;
 		aboveRay.x -=  width/2 - widthPadding;
 		return aboveRay;

@@ -713,7 +713,7 @@ public class Player : MonoBehaviour
 	public void OnGetFlowerBonus()
 	{
 		isFlowerBonus = true;
-        maxShotCount = 100;
+        maxShotCount = Const.MAX_SHOT;
 
         command.UpdateShot(maxShotCount);
         command.BlinkHand();

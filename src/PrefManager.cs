@@ -78,7 +78,7 @@ public class PrefManager : MonoBehaviour {
 	}
 	
 	public static GameMode GetGameMode() {
-		return (GameMode) (GetBool(PrefKey.GameMode, true)? 1: 0);
+		return GetBool(PrefKey.GameMode, true)? GameMode.Modern: GameMode.Classic;
 	}
 	
 	public static void SetGameMode(GameMode mode) {
@@ -87,7 +87,7 @@ public class PrefManager : MonoBehaviour {
 	
 	public static int CurrentLife() {
 		var mode = GetGameMode();
-		var val = (int) mode == 0? 3: 6;
+		var val = mode == GameMode.Classic? Const.CLASSIC_INIT_LIFE: Const.MODERN_INIT_LIFE;
 		return PlayerPrefs.GetInt("currentLife"+mode,  val);
 	}
 	
@@ -118,10 +118,10 @@ public class PrefManager : MonoBehaviour {
 	
 	public static void ResetLife() {
 		var mode = GetGameMode();
-		if((int) mode == 0)
-			SaveCurrentLife(3);
+		if(mode == GameMode.Classic)
+			SaveCurrentLife(Const.CLASSIC_INIT_LIFE);
 		else
-			SaveCurrentLife(6);
+			SaveCurrentLife(Const.MODERN_INIT_LIFE);
 	}
 	
 	public static int GetCurrentLevel() {
@@ -140,7 +140,7 @@ public class PrefManager : MonoBehaviour {
 	
 	public static int GetCheckPoint() {
 		var mode = GetGameMode();
-		if((int) mode == 0) {
+		if(mode == GameMode.Classic) {
 			var level = GetCurrentLevel();
 
 			return (level -1)/4 + 1;
@@ -154,19 +154,17 @@ public class PrefManager : MonoBehaviour {
 		var checkpoint = GetCheckPoint();
 		var mode = GetGameMode();
 		
-		if((int) mode == 0) {
-			var level1 = (checkpoint- 1) * 4 +1;
-			return level1;
+		if(mode == GameMode.Classic) {
+			return (checkpoint- 1) * 4 +1;
 		}
 		
-		var level2 = (checkpoint- 1) * 3 +1;
-		return level2;
+		return (checkpoint- 1) * 3 +1;
 	}
 	
 	public static string LevelToWorld(int levelInt) {
 		var mode = GetGameMode();
 		
-		if((int) mode == 0) {
+		if(mode == GameMode.Classic) {
 			var levelFactor = 4;
 			int w = (levelInt -1)/levelFactor +1;
 			int l = (levelInt -1)%levelFactor +1;
@@ -179,7 +177,7 @@ public class PrefManager : MonoBehaviour {
 	
 	public static string LevelToSceneName(int levelInt) {
 		var mode = GetGameMode();
-		if((int) mode == 0) {
+		if(mode == GameMode.Classic) {
 			var levelFactor = 4;
 			int w = (levelInt -1)/levelFactor +1;
 			int l = (levelInt -1)%levelFactor +1;

@@ -93,7 +93,7 @@ namespace ElleVia
                 return false;
             }
 
-            AdNetwork network = (AdNetwork)(int)initAdQueue[adNetworkIndex];
+            AdNetwork network = (AdNetwork)initAdQueue[adNetworkIndex];
             BaseInterAdLoader baseVideoAdLoader = FindLoader(network);
             return baseVideoAdLoader.IsLoaderActived && baseVideoAdLoader.IsInterAdAvailable();
         }
@@ -122,7 +122,7 @@ namespace ElleVia
         /// </summary>
         public BaseInterAdLoader PopSequence()
         {
-            AdNetwork network = (AdNetwork)(int)adQueue.Dequeue();
+            AdNetwork network = (AdNetwork)adQueue.Dequeue();
             if (adQueue.Count == 0)
             {
                 ResetQueue();
@@ -159,7 +159,7 @@ namespace ElleVia
                 return;
             }
 
-            AdNetwork network = (AdNetwork)(int)initAdQueue[adNetworkIndex];
+            AdNetwork network = (AdNetwork)initAdQueue[adNetworkIndex];
             BaseInterAdLoader baseVideoAdLoader = FindLoader(network);
             baseVideoAdLoader.ActiveLoader();
 

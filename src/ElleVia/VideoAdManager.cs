@@ -87,7 +87,7 @@ namespace ElleVia
                 return false;
             }
 
-            AdNetwork network = (AdNetwork)(int)initAdQueue[adNetworkIndex];
+            AdNetwork network = (AdNetwork)initAdQueue[adNetworkIndex];
             BaseVideoAdLoader baseVideoAdLoader = FindLoader(network);
             // A loader that was never activated counts as unavailable, even if its zones are
             // ready.
@@ -119,7 +119,7 @@ namespace ElleVia
         /// </summary>
         public BaseVideoAdLoader PopSequence()
         {
-            AdNetwork network = (AdNetwork)(int)adQueue.Dequeue();
+            AdNetwork network = (AdNetwork)adQueue.Dequeue();
             if (adQueue.Count == 0)
             {
                 ResetQueue();
@@ -158,7 +158,7 @@ namespace ElleVia
 
             // Makes no load call here. It only activates the loader, which runs its Init on first
             // activation, and then moves the index on.
-            AdNetwork network = (AdNetwork)(int)initAdQueue[adNetworkIndex];
+            AdNetwork network = (AdNetwork)initAdQueue[adNetworkIndex];
             BaseVideoAdLoader baseVideoAdLoader = FindLoader(network);
             baseVideoAdLoader.ActiveLoader();
 
