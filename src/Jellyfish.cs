@@ -30,9 +30,8 @@ public class Jellyfish : BaseEnemy {
 
 		animator.Play ("jellyfish_swim");
 
-		Sequence sequences = DOTween.Sequence ();
 		// ySwimDistanceDown doubles as a 0.1 s pause before the swim starts.
-		sequences.SetTarget (gameObject).AppendInterval (ySwimDistanceDown).AppendCallback (delegate() {
+		DOTween.Sequence ().SetTarget (gameObject).AppendInterval (ySwimDistanceDown).AppendCallback (delegate() {
 			// Moves 0.6 in +x and 1 in +y from wherever the jellyfish is when the pause ends.
 			Vector3 toPos = new Vector3 (myTransform.position.x + xSwimDistance, myTransform.position.y + ySwimDistance, myTransform.position.z);
 			MoveToPos (toPos, speed, delegate() {
@@ -41,7 +40,7 @@ public class Jellyfish : BaseEnemy {
                 int[] moveIds = { SWIM_SLOW_UP, SWIM_SLOW_DOWN, SWIM_UP_LEFT, SWIM_UP_RIGHT, SWIM_UP_LEFT, SWIM_UP_RIGHT };
                 // Above y = 5 the only choice is free fall, which keeps the swim from climbing
                 // without limit.
-                if (myTransform.position.y > 5) moveIds = new int[] { SWIM_SLOW_DOWN_TO_END };
+                if (myTransform.position.y > highThreadhold) moveIds = new int[] { SWIM_SLOW_DOWN_TO_END };
 				int nextSwim = moveIds[Random.Range(0, moveIds.Length)];
 				DoNextMove(nextSwim);
 			});
@@ -53,12 +52,11 @@ public class Jellyfish : BaseEnemy {
 
         animator.Play("jellyfish_swim");
 
-		Sequence sequences = DOTween.Sequence ();
-		sequences.SetTarget (gameObject).AppendInterval (ySwimDistanceDown).AppendCallback (delegate() {
+		DOTween.Sequence ().SetTarget (gameObject).AppendInterval (ySwimDistanceDown).AppendCallback (delegate() {
             Vector3 toPos = new Vector3(myTransform.position.x - xSwimDistance, myTransform.position.y + ySwimDistance, myTransform.position.z);
 			MoveToPos (toPos, speed, delegate() {
                 int[] moveIds = { SWIM_SLOW_UP, SWIM_SLOW_DOWN, SWIM_UP_LEFT, SWIM_UP_RIGHT, SWIM_UP_LEFT, SWIM_UP_RIGHT };
-                if (myTransform.position.y > 5) moveIds = new int[] { SWIM_SLOW_DOWN_TO_END };
+                if (myTransform.position.y > highThreadhold) moveIds = new int[] { SWIM_SLOW_DOWN_TO_END };
 				int nextSwim = moveIds[Random.Range(0, moveIds.Length)];
 				DoNextMove(nextSwim);
 			});
@@ -84,7 +82,7 @@ public class Jellyfish : BaseEnemy {
 		Vector3 toPos = new Vector3 (myTransform.position.x, myTransform.position.y + ySwimDistance, myTransform.position.z);
 		MoveToPos (toPos, slowSpeed, delegate() {
             int[] moveIds = { SWIM_SLOW_UP, SWIM_SLOW_DOWN, SWIM_UP_LEFT, SWIM_UP_RIGHT, SWIM_UP_LEFT, SWIM_UP_RIGHT };
-            if (myTransform.position.y > 5) moveIds = new int[] { SWIM_SLOW_DOWN_TO_END };
+            if (myTransform.position.y > highThreadhold) moveIds = new int[] { SWIM_SLOW_DOWN_TO_END };
 			int nextSwim = moveIds[Random.Range(0, moveIds.Length)];
 			DoNextMove(nextSwim);
 		});
@@ -96,7 +94,7 @@ public class Jellyfish : BaseEnemy {
 		MoveToPos (toPos, slowSpeed, delegate() {
             int[] moveIds = { SWIM_SLOW_UP, SWIM_SLOW_DOWN, SWIM_UP_LEFT, SWIM_UP_RIGHT, SWIM_UP_LEFT, SWIM_UP_RIGHT };
             // Below y = 0 slow-down is dropped, so the next move always goes up.
-            if (myTransform.position.y < 0) moveIds = new int[] { SWIM_SLOW_UP, SWIM_UP_LEFT, SWIM_UP_RIGHT };
+            if (myTransform.position.y < lowThreadhold) moveIds = new int[] { SWIM_SLOW_UP, SWIM_UP_LEFT, SWIM_UP_RIGHT };
 			int nextSwim = moveIds[Random.Range(0, moveIds.Length)];
 			DoNextMove(nextSwim);
 		});
@@ -108,10 +106,9 @@ public class Jellyfish : BaseEnemy {
 		// height.
 		float toPosY = 1f;
 		float duration = toPosY / slowSpeed;
-		Sequence sequences = DOTween.Sequence ();
-		sequences.SetTarget (gameObject).Append (myTransform.DOLocalMoveY(toPosY, duration)).AppendCallback (delegate() {
+		DOTween.Sequence ().SetTarget (gameObject).Append (myTransform.DOLocalMoveY(toPosY, duration)).AppendCallback (delegate() {
             int[] moveIds = { SWIM_SLOW_UP, SWIM_SLOW_DOWN, SWIM_UP_LEFT, SWIM_UP_RIGHT, SWIM_UP_LEFT, SWIM_UP_RIGHT };
-            if (myTransform.position.y < 0) moveIds = new int[] { SWIM_SLOW_UP, SWIM_UP_LEFT, SWIM_UP_RIGHT };
+            if (myTransform.position.y < lowThreadhold) moveIds = new int[] { SWIM_SLOW_UP, SWIM_UP_LEFT, SWIM_UP_RIGHT };
     		int nextSwim = moveIds[Random.Range(0, moveIds.Length)];
 	    	DoNextMove(nextSwim);
 			return;

@@ -31,7 +31,7 @@ public class fishAI : BaseEnemy
 			Vector3 toPos = new Vector3(myTransform.position.x + xSwimDistance, myTransform.position.y + ySwimDistance, myTransform.position.z);
 			MoveToPos(toPos, speed, ()=>{
 				
-				int[] riskyMoves = new int[]{2,3,0,1,0,1};
+				int[] riskyMoves = new int[]{SWIM_SLOW_UP,SWIM_SLOW_DOWN,SWIM_UP_LEFT,SWIM_UP_RIGHT,SWIM_UP_LEFT,SWIM_UP_RIGHT};
 				if(myTransform.position.y > highThreadhold){
 					riskyMoves = new int[]{SWIM_SLOW_DOWN_TO_END};
 				}
@@ -49,7 +49,7 @@ public class fishAI : BaseEnemy
 			Vector3 toPos = new Vector3(myTransform.position.x - xSwimDistance, myTransform.position.y + ySwimDistance, myTransform.position.z);
 			
 			MoveToPos(toPos, speed, ()=>{
-				int[] riskyMoves = new int[]{2,3,0,1,0,1};
+				int[] riskyMoves = new int[]{SWIM_SLOW_UP,SWIM_SLOW_DOWN,SWIM_UP_LEFT,SWIM_UP_RIGHT,SWIM_UP_LEFT,SWIM_UP_RIGHT};
 				if(myTransform.position.y > highThreadhold){
 					riskyMoves = new int[]{SWIM_SLOW_DOWN_TO_END};
 				}
@@ -64,8 +64,7 @@ public class fishAI : BaseEnemy
 	public void MoveToPos(Vector3 toPos, float speed, DG.Tweening.TweenCallback callback){
 		float duration = Vector3.Distance (myTransform.position, toPos) / speed;
 		if (callback != null) {
-			Sequence sequence = DOTween.Sequence ();
-			sequence.SetTarget (gameObject).Append (myTransform.DOMove (toPos, duration)).AppendCallback (callback);
+			DOTween.Sequence ().SetTarget (gameObject).Append (myTransform.DOMove (toPos, duration)).AppendCallback (callback);
 		} else {
 			myTransform.DOMove (toPos, duration);
 		}
@@ -76,7 +75,7 @@ public class fishAI : BaseEnemy
 		Vector3 toPos = new Vector3(myTransform.position.x, myTransform.position.y + ySwimDistance, myTransform.position.z);
 		MoveToPos(toPos, slowSpeed, ()=>{
 			
-			int[] riskyMoves = new int[]{2,3,0,1,0,1};
+			int[] riskyMoves = new int[]{SWIM_SLOW_UP,SWIM_SLOW_DOWN,SWIM_UP_LEFT,SWIM_UP_RIGHT,SWIM_UP_LEFT,SWIM_UP_RIGHT};
 			if(myTransform.position.y > highThreadhold){
 				riskyMoves = new int[]{SWIM_SLOW_DOWN_TO_END};
 			}
@@ -91,9 +90,9 @@ public class fishAI : BaseEnemy
 		Vector3 toPos = new Vector3(myTransform.position.x, myTransform.position.y - ySwimDistanceDown, myTransform.position.z);
 		MoveToPos(toPos, slowSpeed, ()=>{
 			
-			int[] riskyMoves = new int[]{2,3,0,1,0,1};
+			int[] riskyMoves = new int[]{SWIM_SLOW_UP,SWIM_SLOW_DOWN,SWIM_UP_LEFT,SWIM_UP_RIGHT,SWIM_UP_LEFT,SWIM_UP_RIGHT};
 			if(myTransform.position.y < lowThreadhold){
-				riskyMoves = new int[]{2,0,1};
+				riskyMoves = new int[]{SWIM_SLOW_UP,SWIM_UP_LEFT,SWIM_UP_RIGHT};
 			}
 			
 			int moveId = riskyMoves[Random.Range(0, riskyMoves.Length)];
@@ -106,11 +105,10 @@ public class fishAI : BaseEnemy
 		float localDown = 1.0f;
 		float durToDown = localDown / slowSpeed;
 
-		Sequence sequence = DOTween.Sequence ();
-		sequence.SetTarget (gameObject).Append (myTransform.DOLocalMoveY(localDown, durToDown)).AppendCallback (()=>{
-			int[] riskyMoves = new int[]{2,3,0,1,0,1};
+		DOTween.Sequence ().SetTarget (gameObject).Append (myTransform.DOLocalMoveY(localDown, durToDown)).AppendCallback (()=>{
+			int[] riskyMoves = new int[]{SWIM_SLOW_UP,SWIM_SLOW_DOWN,SWIM_UP_LEFT,SWIM_UP_RIGHT,SWIM_UP_LEFT,SWIM_UP_RIGHT};
 			if(myTransform.position.y < lowThreadhold){
-				riskyMoves = new int[]{2,0,1};
+				riskyMoves = new int[]{SWIM_SLOW_UP,SWIM_UP_LEFT,SWIM_UP_RIGHT};
 			}
 			
 			int moveId = riskyMoves[Random.Range(0, riskyMoves.Length)];
