@@ -35,8 +35,7 @@ public class FlyKoopa : BaseEnemy
 
     private void InvertFly()
     {
-        DG.Tweening.Sequence autoRelease = DOTween.Sequence();
-        autoRelease.SetTarget(this).AppendInterval(duration).OnComplete(delegate
+        DOTween.Sequence().SetTarget(this).AppendInterval(duration).OnComplete(delegate
         {
             movingLeft = !movingLeft;
             if (movingLeft)

@@ -15,10 +15,10 @@ public class Hammer : BaseEnemy {
 		float distance = playerPos.x - myTransform.position.x; 
 		// A positive distance means the player is to the right, and that case uses
 		// activeRangeLeft.
-		float _activeRange = distance > 0 ? activeRangeLeft : activeRangeRight;
+		float activeRange = distance > 0 ? activeRangeLeft : activeRangeRight;
 		// Absolute x gap, so the range check works on either side.
 		distance = distance > 0 ? distance : -distance;
-		if(distance < _activeRange){
+		if(distance < activeRange){
             PoolUtil.Spawn<ShotRotate>("ShotRotate").Shoot(shotLeftPos.position);
 		}
 	}

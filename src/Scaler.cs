@@ -65,7 +65,7 @@ public class Scaler : MonoBehaviour
 		
 		ResetScaleAndPosition (isLeft, 0.8f, true);
 		
-		Sequence scaleUpTweener = DOTween.Sequence ().AppendInterval (duration * 0.5f).AppendCallback (()=> {
+		DOTween.Sequence ().AppendInterval (duration * 0.5f).AppendCallback (()=> {
 			currentSkillWidth = GetComponent<Prime31.CharacterController2D>().skinWidth;
 			ResetScaleAndPosition(isLeft, 0.9f, true);
 		}).AppendInterval(duration * 0.5f).AppendCallback(()=>{
@@ -82,7 +82,7 @@ public class Scaler : MonoBehaviour
 		
 		ResetScaleAndPosition (isLeft, 0.9f, false);
 		
-		Sequence scaleUpTweener = DOTween.Sequence ().AppendInterval (duration * 0.5f).AppendCallback (()=> {
+		DOTween.Sequence ().AppendInterval (duration * 0.5f).AppendCallback (()=> {
 			currentSkillWidth = GetComponent<Prime31.CharacterController2D>().skinWidth;
 			ResetScaleAndPosition(isLeft, 0.8f, false);
 		}).AppendInterval(duration * 0.5f).AppendCallback(()=>{
