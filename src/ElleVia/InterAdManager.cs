@@ -94,8 +94,8 @@ namespace ElleVia
             }
 
             AdNetwork network = (AdNetwork)initAdQueue[adNetworkIndex];
-            BaseInterAdLoader baseVideoAdLoader = FindLoader(network);
-            return baseVideoAdLoader.IsLoaderActived && baseVideoAdLoader.IsInterAdAvailable();
+            BaseInterAdLoader interAdLoader = FindLoader(network);
+            return interAdLoader.IsLoaderActived && interAdLoader.IsInterAdAvailable();
         }
 
         public Queue PushSequence(AdNetwork adNetwork)
@@ -128,9 +128,9 @@ namespace ElleVia
                 ResetQueue();
             }
 
-            BaseInterAdLoader baseVideoAdLoader = FindLoader(network);
-            baseVideoAdLoader.ActiveLoader();
-            return baseVideoAdLoader;
+            BaseInterAdLoader interAdLoader = FindLoader(network);
+            interAdLoader.ActiveLoader();
+            return interAdLoader;
         }
 
         BaseInterAdLoader FindLoader(AdNetwork adNetwork)
@@ -160,14 +160,14 @@ namespace ElleVia
             }
 
             AdNetwork network = (AdNetwork)initAdQueue[adNetworkIndex];
-            BaseInterAdLoader baseVideoAdLoader = FindLoader(network);
-            baseVideoAdLoader.ActiveLoader();
+            BaseInterAdLoader interAdLoader = FindLoader(network);
+            interAdLoader.ActiveLoader();
 
             // The index moves on only when a request is started, so a loader that is still
             // requesting is asked again next time rather than skipped.
-            if (!baseVideoAdLoader.IsRequesting)
+            if (!interAdLoader.IsRequesting)
             {
-                baseVideoAdLoader.LoadInterAd();
+                interAdLoader.LoadInterAd();
 
                 BPDebug.LogMessage(string.Format("Requesting{0}", network.ToString()));
                 BPDebug.LogMessage("Preload index: " + adNetworkIndex);
@@ -192,20 +192,20 @@ namespace ElleVia
                 return;
             }
 
-            BaseInterAdLoader baseVideoAdLoader = PopSequence();
-            if (baseVideoAdLoader.IsInterAdAvailable())
+            BaseInterAdLoader interAdLoader = PopSequence();
+            if (interAdLoader.IsInterAdAvailable())
             {
                 BPDebug.LogMessage("Showed index: " + adQueue.Count);
-                baseVideoAdLoader.ShowIntertial();
+                interAdLoader.ShowIntertial();
 
                 // true means the show was started, not that the player closed or finished the ad.
                 if (showResult != null)
-                    showResult.Invoke(baseVideoAdLoader.adNetwork, true);
+                    showResult.Invoke(interAdLoader.adNetwork, true);
             }
             else
             {
                 if (showResult != null)
-                    showResult.Invoke(baseVideoAdLoader.adNetwork, false);
+                    showResult.Invoke(interAdLoader.adNetwork, false);
             }
 
             // Starts loading the next network's ad whether or not this one could be shown.

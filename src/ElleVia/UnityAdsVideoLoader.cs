@@ -21,8 +21,7 @@ namespace ElleVia
 
         public override void Init()
         {
-            string gameId = null;
-            gameId = androidGameId;
+            string gameId = androidGameId;
             if (GameContext.Instance.gameConfig != null && !string.IsNullOrEmpty(GameContext.Instance.gameConfig.UnityId))
             {
                 gameId = GameContext.Instance.gameConfig.UnityId;
