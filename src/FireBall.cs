@@ -24,12 +24,12 @@ public class FireBall : BaseEnemy
         if (isToLeft)
         {
             forceUp = forceUpLeft;
-            GetComponent<Rigidbody2D>().velocity = new Vector2(forceDownLeft.x, forceDownLeft.y);
+            GetComponent<Rigidbody2D>().velocity = forceDownLeft;
         }
         else
         {
             forceUp = forceUpRight;
-            GetComponent<Rigidbody2D>().velocity = new Vector2(forceDownRight.x, forceDownRight.y);
+            GetComponent<Rigidbody2D>().velocity = forceDownRight;
         }
         isExploded = false;
         SoundManager.Instance.playSfx("fireball");

@@ -33,8 +33,7 @@ public class Fish : BaseEnemy
 	}
 	
 	void InvertSwim(){
-		DG.Tweening.Sequence sequence = DOTween.Sequence ();
-		sequence.SetTarget (gameObject).AppendInterval (duration).OnComplete (() => {
+		DOTween.Sequence ().SetTarget (gameObject).AppendInterval (duration).OnComplete (() => {
 			movingLeft = !movingLeft;
 			if(movingLeft){
 				myTransform.localScale = Vector3.one;

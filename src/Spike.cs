@@ -9,15 +9,13 @@ public class Spike : DynamicObjectBase
 	private float halfHeigh = 0.36f;
 	
 	private void FireUp(){
-		Sequence sequence = DOTween.Sequence ();
-		sequence.Append (myTransform.DOMoveY(myTransform.position.y + halfHeigh,1.0f).SetEase(Ease.Linear)).AppendInterval (delay).AppendCallback (()=>{
+		DOTween.Sequence ().Append (myTransform.DOMoveY(myTransform.position.y + halfHeigh,1.0f).SetEase(Ease.Linear)).AppendInterval (delay).AppendCallback (()=>{
 			FireDown();
 		});
 	}
 	
 	private void FireDown(){
-		Sequence sequence = DOTween.Sequence ();
-		sequence.Append (myTransform.DOMoveY(myTransform.position.y - halfHeigh,1.0f).SetEase(Ease.Linear)).AppendInterval (delay).AppendCallback (()=>{
+		DOTween.Sequence ().Append (myTransform.DOMoveY(myTransform.position.y - halfHeigh,1.0f).SetEase(Ease.Linear)).AppendInterval (delay).AppendCallback (()=>{
 			FireUp();
 		});
 	}
